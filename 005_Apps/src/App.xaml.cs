@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Apps
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace SOLSANEX.SharedModels
+{
+  public class AppReportFileTypeModel
+  {
+    public Guid AppReportFileTypeId { get; set; }
+    public string Name { get; set; }
+  
+  }
+}

@@ -1,0 +1,9 @@
+namespace SOLSANEX.SharedModels
+{
+    /// <summary>
+    /// Adds nothing, so the payload matches the base exactly.
+    /// </summary>
+    public class CloneToolInitModel : InstCenterInitModel
+    {
+    }
+}

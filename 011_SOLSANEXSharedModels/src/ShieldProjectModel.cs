@@ -1,0 +1,12 @@
+namespace SOLSANEX.SharedModels
+{
+    /// <summary>
+    /// Same shape as ProjectModel.
+    /// </summary>
+    public class ShieldProjectModel : ProjectModel
+    {
+        public ShieldProjectModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace IxteVos
+{
+    /// <summary>
+    /// Selects which application is switched to.
+    /// </summary>
+    public enum SwitchAppType_e { PRESENT_APP, DEFAULT_APP }
+
+
+}

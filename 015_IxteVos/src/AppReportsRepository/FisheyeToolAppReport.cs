@@ -1,0 +1,28 @@
+using SOLSANEX.SharedModels;
+using AlvoMex;
+using DataLayer;
+
+namespace IxteVos.AppReportsRepository
+{
+    /// <summary>
+    /// FisheyeToolAppReport
+    /// </summary>
+    public class FisheyeToolAppReport : AbstractAppReport
+    {
+        public FisheyeToolAppReport() : base()
+        {
+        }
+
+        protected override DataRequest_e ReportDataRequest => DataRequest_e.SendAppReportShieldUnit; // send report
+
+        protected override BaseAppReportModel InitIReportModel()
+        {
+            return new AppReportShieldUnitModel();
+        }
+
+        public override void OnStageLeave(StageReport report)
+        {
+            base.OnStageLeave(report);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace VehicleDB
+{
+    public partial class App : Application
+    {
+    }
+}
