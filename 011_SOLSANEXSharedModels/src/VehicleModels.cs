@@ -1,4 +1,3 @@
-using SOLSANEX.Common;
 using SOLSANEX.Model.Validation;
 using System;
 using System.Collections.Generic;

@@ -47,7 +47,7 @@ namespace SOLSANEX.SharedModels.CertTool
 
             // Each entry is joined through its own ToString on separate lines, so file entries
             // containing commas stay readable.
-            return string.Join("\n", Ffs.ToArray()); // use custom delimiter (not ',')
+            return string.Join("\n", (object[])Ffs.ToArray()); // use custom delimiter (not ',')
         }
     }
 

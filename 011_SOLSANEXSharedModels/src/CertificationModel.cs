@@ -1,0 +1,9 @@
+namespace SOLSANEX.SharedModels
+{
+    /// <summary>
+    /// Certification of a user.
+    /// </summary>
+    public class CertificationModel
+    {
+    }
+}

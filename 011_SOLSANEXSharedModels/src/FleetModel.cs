@@ -1,0 +1,9 @@
+namespace SOLSANEX.SharedModels
+{
+    /// <summary>
+    /// Fleet lookup row.
+    /// </summary>
+    public class FleetModel
+    {
+    }
+}
