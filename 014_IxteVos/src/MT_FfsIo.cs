@@ -79,7 +79,7 @@ namespace IxteVos
 			ffs.Clear();
 			MT_SeeQConnection seeQCon = new MT_SeeQConnection(TAPILAN_Wrapper.Instance);
 			TAPI_status_e seeQStatus = default(TAPI_status_e);
-			TAPI_result_e result = seeQCon.GetStatus(ref seeQStatus);
+			TAPI_result_e result = seeQCon.GetStatus(out seeQStatus);
 
 			if (result == TAPI_result_e.TAPI_OK && seeQStatus == TAPI_status_e.ONLINE)
 			{
@@ -389,34 +389,23 @@ namespace IxteVos
 			return read_Result;
 		}
 
-		public enum WriteFiles_Result_e
-		{
-			UNKNOWN,
-			OK,
-			NO_FILES_TO_WRITE,
-			FAILED_TO_WRITE,
-			FAILED_TO_SWITCH,
-			FAILED_TO_VERIFY,
-			CONFLICT_ERROR,
-			SERIAL_NUMBER_CHANGED
-		}
-		
 		/// <summary>
 		/// Runs even after a failed write. It waits SwitchDelay ms, switches to app (the current
-		/// app from ps if app is empty), then re-verifies only the files that wrote successfully.
+		/// app from ps if app is empty) unless switchApp is false, then re-verifies only the files
+		/// that wrote successfully.
 		/// </summary>
-		private WriteFiles_Result_e SwitchAndValidate(ref Dictionary<FFSFile, TAPI_result_e> listOfFilesToWrite, string app)
+		private WriteFiles_Result_e SwitchAndValidate(ref Dictionary<FFSFile, TAPI_result_e> listOfFilesToWrite, string app, bool switchApp)
 		{
 			WriteFiles_Result_e result = WriteFiles_Result_e.OK;
 			TAPI_result_e switchResult = TAPI_result_e.TAPI_OK;
 
 			Thread.Sleep(SwitchDelay);
 			//switch back
-			if (string.IsNullOrEmpty(app))
+			if (switchApp && string.IsNullOrEmpty(app))
 			{
 				switchResult = _eyesphereCommand.ps(ref app);
 			}
-			if (switchResult == TAPI_result_e.TAPI_OK)
+			if (switchApp && switchResult == TAPI_result_e.TAPI_OK)
 			{
 				switchResult = _eyesphereCommand.SwitchApplication(app);
 			}
@@ -482,12 +471,6 @@ namespace IxteVos
 			return result;
 		}
 
-		public enum SwitchAppType_e
-		{
-			CURRENT_APP,
-			DEFAULT_APP,
-		}
-
 		private string GetApp(SwitchAppType_e switchAppType)
 		{
 			string app = string.Empty;
@@ -530,10 +513,10 @@ namespace IxteVos
 		/// from the unit - in case if they will be different the result will be 
 		/// SERIAL_NUBMER_CHANGED and the files will not be flashed
 		/// </param>
-		/// <param name="switchAppType">Application to which if should be switched for verification</param>
+		/// <param name="switchAppType">Application to which if should be switched for verification; IGNORE_SWITCH_APP verifies without switching</param>
 		public WriteFiles_Result_e WriteFiles(ref Dictionary<FFSFile, TAPI_result_e> listOfFilesToWrite, string installationSerialNumber, SwitchAppType_e switchAppType)
 		{
-			return WriteFilesRetry(ref listOfFilesToWrite, installationSerialNumber, GetApp(switchAppType));
+			return WriteFilesRetry(ref listOfFilesToWrite, installationSerialNumber, GetApp(switchAppType), switchAppType != SwitchAppType_e.IGNORE_SWITCH_APP);
 		}
 
 		/// <summary>
@@ -554,13 +537,13 @@ namespace IxteVos
 			return WriteFilesRetry(ref listOfFilesToWrite, installationSerialNumber, app);
 		}
 
-		private WriteFiles_Result_e WriteFilesRetry(ref Dictionary<FFSFile, TAPI_result_e> listOfFilesToWrite, string installationSerialNumber, string app)
+		private WriteFiles_Result_e WriteFilesRetry(ref Dictionary<FFSFile, TAPI_result_e> listOfFilesToWrite, string installationSerialNumber, string app, bool switchApp = true)
 		{
 			WriteFiles_Result_e result = WriteFiles_Result_e.UNKNOWN;
 
 			for (int i = 0; i < WriteAllRetryTimes; i++)
 			{
-				result = WriteFilesMain(ref listOfFilesToWrite, installationSerialNumber, app);
+				result = WriteFilesMain(ref listOfFilesToWrite, installationSerialNumber, app, switchApp);
 
 				if (result == WriteFiles_Result_e.OK)
 				{
@@ -575,7 +558,7 @@ namespace IxteVos
 		/// The serial number is checked only when given and readable; a failed read does not block
 		/// the write.
 		/// </summary>
-		private WriteFiles_Result_e WriteFilesMain(ref Dictionary<FFSFile, TAPI_result_e> listOfFilesToWrite, string installationSerialNumber, string app)
+		private WriteFiles_Result_e WriteFilesMain(ref Dictionary<FFSFile, TAPI_result_e> listOfFilesToWrite, string installationSerialNumber, string app, bool switchApp)
 		{
             if (listOfFilesToWrite == null || listOfFilesToWrite.Count == 0)
             {
@@ -626,7 +609,7 @@ namespace IxteVos
 			// The switch happens even when nothing was written. Switch and verify failures replace
 			// result only if the write was OK, except that a switch failure also overrides
 			// FAILED_TO_WRITE.
-			WriteFiles_Result_e switchResult = SwitchAndValidate(ref listOfFilesToWrite, app);
+			WriteFiles_Result_e switchResult = SwitchAndValidate(ref listOfFilesToWrite, app, switchApp);
 
 			if (result == WriteFiles_Result_e.OK)
 			{

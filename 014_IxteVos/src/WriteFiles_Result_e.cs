@@ -13,5 +13,14 @@ namespace IxteVos
         UNKNOWN,
         NO_FILES_TO_WRITE,
         CONFLICT_ERROR,
+        WriteFiles_Succeeded_attach,
+        WriteFiles_SpeedNotZero,
+        WRITE_OK = OK,
+        MT_FFSIO_NO_ERROR = OK,
+        no_error = OK,
+        Success = OK,
+        Ok = OK,
+        WriteFiles_Succeeded = OK,
+        WriteFilesFailed = FAILED_TO_WRITE,
     }
 }

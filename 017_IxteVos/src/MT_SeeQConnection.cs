@@ -200,7 +200,7 @@ namespace IxteVos
             try
             {
                 // Any exception from Send, such as an unresolvable host, counts as unreachable.
-                pingReply = ping.Send(TAPILAN_Wrapper.DefaultHost);
+                pingReply = ping.Send(this.TapilanWrapper.Host);
             }
             catch(Exception)
             {

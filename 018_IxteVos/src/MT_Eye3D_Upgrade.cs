@@ -222,8 +222,8 @@ namespace IxteVos
                 // ignored, so the value keeps its last percent reading.
                 if (progress.unit == UnitEnum.Percent)
                 {
-                    // The description value is truncated to an int, so 42.9 shows as 42.
-                    progressPercentage = (int)progress.description;
+                    // The share of the work done, truncated to an int, so 42.9 shows as 42.
+                    progressPercentage = (int)(progress.workDone * 100 / progress.workPlan);
                 }
             }
             return TAPI_result_e.TAPI_OK;
@@ -289,7 +289,7 @@ namespace IxteVos
             if (rv == TAPI_result_e.TAPI_OK)
             {
                 // startupTimeout is in seconds and is the wait before the startup status is read.
-                rv = mtCmd.Reset(startupTimeout, out result);
+                rv = mtCmd.Reset(startupTimeout, ref result);
             }
 
             return rv;
