@@ -99,7 +99,7 @@ namespace CanMessageParserLib
                 {
                     // A failing DBC is logged and skipped, and the search continues with the next
                     // one.
-                    Console.WriteLine($"An error occurred while processing the file {Path.GetFileName(dbc)}: {e.Message}");
+                    Console.WriteLine($"An error occurred while processing DBC {dbcs_string_array.IndexOf(dbc)}: {e.Message}");
                 }
             }
 
