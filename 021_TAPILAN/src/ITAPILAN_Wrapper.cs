@@ -40,10 +40,9 @@ namespace TAPILAN
         Structs.TAPI_result_e downloadFFS(ref Dictionary<string, string> listFFS);
         Structs.TAPI_result_e EraseFile(string fileName);
         /// <summary>
-        /// Because reply is an out parameter, every implementation must assign it before returning,
-        /// on failure as well as on success.
+        /// reply is overwritten with the unit's reply, on failure as well as on success.
         /// </summary>
-        Structs.TAPI_result_e eyeSphereCommand(string command, out string reply);
+        Structs.TAPI_result_e eyeSphereCommand(string command, ref string reply);
         Structs.TAPI_result_e GetAbout(ref string about);
         Structs.TAPI_result_e GetAboutVersions(ref Dictionary<Structs.VersionType_e, string> versions);
         Structs.TAPI_result_e GetBootManager(ref string bootManagerVersion);

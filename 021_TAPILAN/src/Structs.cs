@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace TAPILAN
 {
-	public class Structs
+	namespace Structs
 	{
         public enum TAPI_traceLevel_t
 		{
@@ -97,7 +97,47 @@ namespace TAPILAN
             /// </summary>
             e_RESULT_LAST_ERROR = 52,
             e_RESULT_FILES_DIFFERENT = 56,
-            e_RESULT_NOT_SUPPORTED_APPLICATION = 57
+            e_RESULT_NOT_SUPPORTED_APPLICATION = 57,
+
+            // Names the callers use for the results above
+            OK = e_RESULT_OK,
+            Ok = e_RESULT_OK,
+            Success = e_RESULT_OK,
+            NO_ERROR = e_RESULT_OK,
+            RES_SUCCESS = e_RESULT_OK,
+            tr_ok = e_RESULT_OK,
+            TAPI_OK = e_RESULT_OK,
+            TAPI_RES_OK = e_RESULT_OK,
+            TAPI_RESULT_OK = e_RESULT_OK,
+            TAPI_SUCCESS = e_RESULT_OK,
+            TAPI_NO_ERROR = e_RESULT_OK,
+            TAPI_RESULT_CANCELED = e_RESULT_OPERATION_CANCELED,
+            Timeout = e_RESULT_TIMEOUT,
+            TAPI_RESULT_UNEXPECTED_DEVICE_STATE = e_RESULT_WRONG_STATUS,
+            TAPI_BAD_INPUT = e_RESULT_INVALID_PARAMETERS,
+            TAPI_RESULT_LIB_VERSION = e_RESULT_LIB_ALREADY_OPENED,
+            TAPI_RESULT_DEVICE_NOT_FOUND = e_RESULT_COMMUNICATION_ERROR,
+            FilenotWritten = e_RESULT_WRITE_FILE_FAILED,
+            CoreDumpException = e_RESULT_COREDUMPED,
+            tr_file_not_found = e_RESULT_NO_SUCH_FILE,
+
+            /// <summary>
+            /// Results the callers set themselves; numbered from 100, apart from the native ones.
+            /// </summary>
+            ErrorFlagSet = 100,
+            Exceptions,
+            SwitchApplicationExceptions,
+            SwitchFailure,
+            TAPILAN_INTERNAL_ERROR,
+            FilenotWrittenVerifyFailed,
+            ApplicationDownloadID,
+            ModifiedVirtualFile,
+            Address_NotFound,
+            OpertaionFailed,
+            FSIO_BURNING_FILE_ERROR,
+            TAPI_NO_CHANGES,
+            TAPI_ERROR_STARTING_MEST,
+            TAPI_RESULT_ATTACHED
         }
 
         /****************************************/
@@ -191,7 +231,15 @@ namespace TAPILAN
             e_RUNNING_MODE,
             e_DEBUG_MODE,
             e_CRASH_INTERACTIVE_MODE,
-            e_OFFLINE_MODE
+            e_OFFLINE_MODE,
+
+            // Names the callers use for the states above
+            OK = e_RUNNING_MODE,
+            ONLINE = e_RUNNING_MODE,
+            TAPI_STATUS_OK = e_RUNNING_MODE,
+            TAPI_STATUS_BUSY = e_PENDING_MODE,
+            TAPI_BOOT_MANAGER_STARTED = e_RUNNING_MODE,
+            TAPI_BOOT_MANAGER_RUNNING = e_DEBUG_MODE
         }
 
         public enum ParameterTypes : int
@@ -244,7 +292,8 @@ namespace TAPILAN
 			e_ELEMENTS,
 			e_BYTES,
 			e_FILES,
-			e_PERCENTAGE
+			e_PERCENTAGE,
+			Percent = e_PERCENTAGE
 		}
 
 		public enum VersionType_e : int {

@@ -797,7 +797,7 @@ namespace TAPILAN
         /// <param name="string command">command to execute on the EyeSphere</param>
         /// <param name="string reply">reply from the EyeSphere</param>
         /// <returns>returns TAPI_result_e</returns>
-        public unsafe TAPI_result_e eyeSphereCommand(string command, out string reply)
+        public unsafe TAPI_result_e eyeSphereCommand(string command, ref string reply)
         {
             StringBuilder EyeQList = new StringBuilder(_defaultFileMaxSize);
             uint uSize = Convert.ToUInt32(EyeQList.Capacity);
