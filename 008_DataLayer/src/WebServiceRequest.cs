@@ -9,6 +9,7 @@ using SimpleLogger;
 using System.Security.Claims;
 using System.Net;
 using System.Net.Security;
+using System.IO;
 
 namespace DataLayer
 {
@@ -49,6 +50,8 @@ namespace DataLayer
         public override RequestStatus_e GetReply(out JToken reply)
         {
             JwtSecurityTokenHandler handler = new JwtSecurityTokenHandler();
+            // A login replaces the token, so an expired one must not refuse it.
+            if (DataRequest == DataRequest_e.Login) WebServiceConnector.AccessToken = null;
 
             if (!string.IsNullOrEmpty(WebServiceConnector.AccessToken))
             {
@@ -148,6 +151,68 @@ namespace DataLayer
 
         protected abstract RequestStatus_e GetRawReply(out JToken reply);
         protected abstract RequestStatus_e GetRawReply(out byte[] reply);
+
+        /// <summary>
+        /// Posts body with the request's content type and returns the reply as raw bytes, with
+        /// the status mapping of WebServiceRequestGet's byte overload.
+        /// </summary>
+        protected RequestStatus_e PostRawReply(string body, out byte[] reply)
+        {
+            try
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
+                if (WebServiceConnector.AccessToken != null)
+                {
+                    request.Headers.Add(HttpRequestHeader.Authorization, "bearer  " + WebServiceConnector.AccessToken);
+                }
+                byte[] data = System.Text.Encoding.UTF8.GetBytes(body);
+                request.Method = Method.ToString();
+                request.ContentType = StringEnum.GetStringValue(ContentType);
+                request.ContentLength = data.Length;
+                request.GetRequestStream().Write(data, 0, data.Length);
+
+                WebResponse response = request.GetResponse();
+                MemoryStream ms = new MemoryStream();
+                response.GetResponseStream().CopyTo(ms);
+                reply = ms.ToArray();
+                if (((HttpWebResponse)response).StatusCode == HttpStatusCode.OK)
+                    return RequestStatus_e.OK;
+
+                return RequestStatus_e.Error;
+            }
+            catch (WebException we)
+            {
+                if (we.Status == WebExceptionStatus.TrustFailure)
+                {
+                    reply = null;
+                    return RequestStatus_e.ErrorTrustFailure;
+                }
+
+                if (we.Status == WebExceptionStatus.NameResolutionFailure)
+                {
+                    reply = null;
+                    return RequestStatus_e.ErrorNameResolutionFailure;
+                }
+
+                try
+                {
+                    StreamReader streamReader = new StreamReader(we.Response.GetResponseStream());
+                    reply = System.Text.Encoding.UTF8.GetBytes(streamReader.ReadToEnd());
+                    return RequestStatus_e.BadRequest;
+                }
+                catch (Exception)
+                {
+                    reply = null;
+                    return RequestStatus_e.Error;
+                }
+            }
+            catch (Exception e)
+            {
+                Log.ToFile("Message: " + e.Message + Environment.NewLine + " StackTrace: " + e.StackTrace);
+                reply = null;
+                return RequestStatus_e.Error;
+            }
+        }
 
         #region Dictionary
         private static Dictionary<DataRequest_e, WebServiceRequest> _webRequestsDict;

@@ -15,7 +15,7 @@ namespace DataLayer
     /// </summary>
     public class WebServiceRequestGet:WebServiceRequest
     {
-        public WebServiceRequestGet(DataRequest_e dataRequest):base(dataRequest,HttpRequestMethod_e.GET,ContentType_e.json)
+        public WebServiceRequestGet(DataRequest_e dataRequest):base(dataRequest,HttpRequestMethod_e.GET,ContentType_e.ApplicationJson)
         {
            
         }

@@ -16,7 +16,7 @@ namespace DataLayer
         /// <summary>
         /// Sends Parameters, already serialized to JSON by SetParameters, as the POST body.
         /// </summary>
-        public WebServiceRequestPostJson(DataRequest_e dataRequest):base(dataRequest,HttpRequestMethod_e.POST,ContentType_e.JSON)
+        public WebServiceRequestPostJson(DataRequest_e dataRequest):base(dataRequest,HttpRequestMethod_e.POST,ContentType_e.ApplicationJson)
         {
 
         }
@@ -114,6 +114,11 @@ namespace DataLayer
                 reply = null;
                 return RequestStatus_e.Error;
             }
+        }
+
+        protected override RequestStatus_e GetRawReply(out byte[] reply)
+        {
+            return PostRawReply(Parameters?.ToString(), out reply);
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using AlvoMex;
 using SimpleLogger;
@@ -18,7 +19,7 @@ namespace DataLayer
         /// Creates a Post WebService Request, with content type  URL encoded 'key=value'
         /// </summary>
         /// <param name="dataRequest"></param>
-        public WebServiceRequestPostUrlEncoded(DataRequest_e dataRequest):base(dataRequest,HttpRequestMethod_e.POST,ContentType_e.x_www_form_urlencoded)
+        public WebServiceRequestPostUrlEncoded(DataRequest_e dataRequest):base(dataRequest,HttpRequestMethod_e.POST,ContentType_e.ApplicationXWwwFormUrlencoded)
         {
 
         }
@@ -128,6 +129,13 @@ namespace DataLayer
                 reply = null;
                 return RequestStatus_e.Error;
             }
+        }
+      
+        //post the form url encoded data, reply as bytes
+        protected override RequestStatus_e GetRawReply(out byte[] reply)
+        {
+            var parameters = (Dictionary<string, string>)Parameters ?? new Dictionary<string, string>();
+            return PostRawReply(string.Join("&", parameters.Select(entry => entry.Key + "=" + EscapedString(entry.Value))), out reply);
         }
       
         /// <summary>

@@ -27,7 +27,14 @@ namespace AlvoMex
     /// <summary>
     /// REPLY_OK and REPLY_WITH_ERRORS both mean a reply came back; the other values are failures.
     /// </summary>
-    public enum RequestStatus_e { INVALID_DB, INVALID_REQUEST, INVALID_PARAMETER, INVALID_REPLY, INVALID_SERVER, UNKNOWN_ERROR, NO_CONNECTION, REPLY_OK, REPLY_WITH_ERRORS, TOKEN_EXPIRED, TRUST_FAILURE };
+    public enum RequestStatus_e { INVALID_DB, INVALID_REQUEST, INVALID_PARAMETER, INVALID_REPLY, INVALID_SERVER, UNKNOWN_ERROR, NO_CONNECTION, REPLY_OK, REPLY_WITH_ERRORS, TOKEN_EXPIRED, TRUST_FAILURE,
+        // DataLayer's names: the login block reads the token from an OK reply and the error code from a 400 reply
+        OK = REPLY_OK, BadRequest = REPLY_WITH_ERRORS, Error = UNKNOWN_ERROR, ErrorTrustFailure = TRUST_FAILURE,
+        ErrorNameResolutionFailure = NO_CONNECTION, RequestStatusFailTokenExpired = TOKEN_EXPIRED,
+        RequestStatusSignInError = OK, RequestStatusWebReqBadResult = BadRequest,
+        // callers' names
+        Success = OK, Successful = OK, Ok = OK, RESPONSE_OK = OK, eData_Ok = OK, FatalError = Error, WebFailedWithError = BadRequest,
+    };
 
     /// <summary>
     /// The members have no explicit numbers, so adding one in the middle changes the numbers of
@@ -80,7 +87,37 @@ namespace AlvoMex
         GetSystemValidationSideUnitsFiles,
         GetFisheyeWideProfileUnit,
         GetFisheyeWideProfileUnitFile,
-        GetFisheyeWideProjectProfile
+        GetFisheyeWideProjectProfile,
+        // DataLayer's names (WebServiceRequest's dictionary; LicensePlateTypes is its own)
+        Login = Authorize, Models = GetVehicleManufacturerAndModelList, ModelsInfo = GetVehicleInfo, AppInit = GetVersionInfo,
+        UserInfo = GetUserInfo, InstallationCenterInit = GetLookupTables, SnInfo = GetSerialNumberInfo,
+        WizardAppReport = ReportInstallationWizard, PostCloneAppReport = ReportInstallationCloneTool,
+        PostWhCloneAppReport = ReportInstallationWhCloneTool, PostShieldAppReportUnitVersion = ReportInstallationShield,
+        ShieldSwUpgradeInit = GetShieldProfile, PostShieldAppReportFullSystemVersion = ReportShieldValidator,
+        GetCloneProfile = GetCloneToolProjectProfile, GetCloneProfileUnits = GetCloneToolProfileUnit,
+        GetWHCloneProfile = GetWhCloneToolProjectProfile, GetWHCloneProfileUnits = GetWhCloneToolProfileUnit,
+        GetWHCloneProfileUnitFile = GetWhCloneToolProfileUnitFile, GetFisheyeCloneProfileUnits = GetFisheyeProfileUnit,
+        GetFisheyeCloneProfileUnitFile = GetFisheyeProfileUnitFile, GetFisheyeCloneProfile = GetFisheyeProjectProfile,
+        PostSwAppReport = TechComponent, GetSystemConfig = SystemConfig, GetSystemCertificate = CertificateDownload,
+        PostAppReport = CertificationReport, GetWarrantyInit = GetRegulations, OutputData = GetIHCOutputData,
+        PostConfigAppReport = ProductConfig, GetProductConfigFFSMap = ProductConfigFfsMap, PostCmpAppReport = BaseReport,
+        GetAppSettings = AppSettings, GetFfsMap = FfsMap, UnassignedModels = GetVehicleTypes,
+        GetSystemValidationShieldInit = GetSystemValidationUnitsInfo, GetSystemValidationSheildCertificate = GetSystemValidationPDF,
+        PostSystemValidationShieldReport = ReportSystemValidation, PostSystemValidationCertificateMail = SendSystemValidationMail,
+        GetSystemValidationMasterUnitsFiles = GetSystemValidationMasterTAC,
+        GetSystemValidationSideRadarUnitsFiles = GetSystemValidationSideUnitsTAC,
+        GetSystemValidationSideRadarUnitFiles = GetSystemValidationSideUnitsFiles,
+        GetFisheyeCloneProfileUnitsFEW = GetFisheyeWideProfileUnit, GetFisheyeCloneProfileUnitFileFEW = GetFisheyeWideProfileUnitFile,
+        GetFisheyeCloneProfileFEW = GetFisheyeWideProjectProfile,
+        // callers' names
+        DR_LOGIN = Login, GetVehiclesManufacturersAndModels = Models, eData_VehicleTypes = UnassignedModels,
+        DataRequest_IHCOUTPUT = OutputData, GetRegulationsList = GetWarrantyInit, SendInspectionMessage = GetSystemConfig,
+        DownloadPDF = GetSystemCertificate, SendGeneralReport = PostCmpAppReport, SendAppReportWizard = WizardAppReport,
+        SendAppReportCloneTool = PostCloneAppReport, SendAppReportWHCloneTool = PostWhCloneAppReport,
+        SendAppReportShieldUnit = PostShieldAppReportUnitVersion, SendAppReportShieldFullSystem = PostShieldAppReportFullSystemVersion,
+        SendAppSystemValidationToolReport = PostSystemValidationShieldReport, SendAppCertToolReport = PostAppReport,
+        GetShieldProfileSelection = GetWHCloneProfile, GetShieldProfileUnitActiveFileContents = GetWHCloneProfileUnits,
+        GetShieldProfileUnitMetadataFileContents = GetWHCloneProfileUnitFile,
     };
 
     public enum LoginStatus_e
@@ -93,7 +130,8 @@ namespace AlvoMex
         INVALID_APP_VERSION,    // Application version has been updated
         UNKNOWN_ERROR,          // Any other error
         CONNECTION_ERROR,        // No TCP connection, no reply from server, and any other unexpected results
-        RESET_PASSWORD_REQUIRED
+        RESET_PASSWORD_REQUIRED,
+        OK = LOGGED_IN, ERR_WRONG_USER_PASS = USERNAME_PASSWORD_ERROR, ERR_CONNECTION_TIMEOUT = CONNECTION_ERROR,
     };
 
     public enum StatusBarField_e { USER_NAME, SERIAL_NUMBER, SELECTED_VEHICLE, TOOLS, SERVER_URL, };
