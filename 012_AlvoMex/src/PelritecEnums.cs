@@ -156,5 +156,25 @@ namespace AlvoMex
     public enum VehicleSelectionComboBox_e { manufacturer, model, year, engineType, engineCapacity, productionCountry, trim, profile };
 
     public enum Units_e { METRIC, IMPERIAL }
+
+    /// <summary>
+    /// Outcome of a TAC camera calibration step.
+    /// </summary>
+    public enum TAC_Status
+    {
+        NO_TAC_ERROR,
+        CAMERA_HEIGHT_MISMATCH_ERROR,
+        FOEX_MIN_MAX_ERROR,
+        FOEY_MIN_MAX_ERROR,
+        ROLL_ANGLE_TOO_LARGE_ERROR,
+        LINE_NOT_FOUND_TAC_ERROR,
+        LINE_MISMATCH_TAC_ERROR,
+        FAR_CLOSE_ROLL_TAC_ERROR,
+        INCOMPATIBLE_CLOSE_FAR_TAC_ERROR,
+        SWITCH_CLOSE_FAR_TAC_ERROR,
+        SAME_CLOSE_FAR_TAC_ERROR,
+        TAC_TOO_STRONG_HOOD_REFLECTION,
+        TAC_SUCCESS = NO_TAC_ERROR
+    }
     #endregion
 }

@@ -2,6 +2,7 @@ using SOLSANEX.SharedModels;
 using DataLayer;
 using AlvoMex;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -178,7 +179,7 @@ namespace IxteVos
                 else
                     request.SetParameters(AppReportModel);
 
-                RequestStatus_e requestStatus = request.GetReply(out var guidStr);
+                RequestStatus_e requestStatus = request.GetReply(out JToken guidStr);
 
                 if (requestStatus is RequestStatus_e.Success)
                 {
@@ -233,13 +234,9 @@ namespace IxteVos
 
         #region AppReport (XML)
 
-        /// <summary>
-        /// The setter writes the finish status id but the getter returns UserInfoId, so reading
-        /// back does not give the value set.
-        /// </summary>
         public Guid AppReportFinishStatusTypeId
         {
-            get => AppReportModel.AppReport.UserInfoId;
+            get => AppReportModel.AppReport.AppReportFinishStatusTypeId;
             set
             {
                 AppReportModel.AppReport.AppReportFinishStatusTypeId = value;

@@ -153,8 +153,6 @@ namespace IxteVos
         {
             List<VehicleManufacturerAndModelsModel> manufacturerAndModelList = new List<VehicleManufacturerAndModelsModel>();
             JArray manufacturerArray = (JArray)json["manufacturers"];
-            JToken jToken = manufacturerArray[0];
-
             // Every manufacturer must have a "manufacturerID" that casts to a Guid and a
             // "vehicleModelGroup" array, otherwise this throws.
             for (int i = 0; i < manufacturerArray.Count; i++)

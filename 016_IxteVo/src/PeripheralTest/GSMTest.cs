@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static IxteVos.MT_TelneRiaAttach.MT_TelneRiaAttach;
+using static IxteVos.MT_SeeQAttach;
 
 namespace IxteVo.PeripheralTest
 {
     /// <summary>
-    /// These are abstract because they do not implement Test; the G-sensor class also registers no
-    /// file names.
+    /// The GSM, G-sensor and temperature checks only need their log to arrive (see
+    /// LogFileReceived); the G-sensor class registers no file names.
     /// </summary>
-    public abstract class GSMTest : PeripheralTest
+    public class GSMTest : PeripheralTest
     {
 
         public GSMTest(callback_PeripheralTest cb) : base(PeripheralType_e.GSM , cb)
@@ -31,14 +31,23 @@ namespace IxteVo.PeripheralTest
             }
             CB_PeripheralTest(this);
         }
+
+        public override TestResult_e Test() => LogFileReceived();
     }
-    public abstract class Gsensor : PeripheralTest
+    public class Gsensor : PeripheralTest
     {
         public Gsensor(callback_PeripheralTest cb) : base(PeripheralType_e.GSensor, cb)
         {
         }
+
+        public override void ReceiveFiles(Dictionary<string, string> newFiles)
+        {
+            CB_PeripheralTest(this);
+        }
+
+        public override TestResult_e Test() => LogFileReceived();
     }
-    public abstract class TemparatureSensor : PeripheralTest
+    public class TemparatureSensor : PeripheralTest
     {
 
         public TemparatureSensor(callback_PeripheralTest cb) : base(PeripheralType_e.Temperature, cb)
@@ -60,6 +69,8 @@ namespace IxteVo.PeripheralTest
             }
             CB_PeripheralTest(this);
         }
+
+        public override TestResult_e Test() => LogFileReceived();
     }
     public class MTFVTest : PeripheralTest
     {

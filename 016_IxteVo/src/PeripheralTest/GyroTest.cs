@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static IxteVos.MT_TelneRiaAttach.MT_TelneRiaAttach;
+using static IxteVos.MT_SeeQAttach;
 
 namespace IxteVo.PeripheralTest
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using static IxteVos.MT_TelneRiaAttach.MT_TelneRiaAttach;
+using static IxteVos.MT_SeeQAttach;
 namespace IxteVo.PeripheralTest
 {
     /// <summary>
@@ -31,6 +31,17 @@ namespace IxteVo.PeripheralTest
 
         }
         public abstract TestResult_e Test();
+
+        /// <summary>
+        /// For a check that only needs its log: passed once one of its files has arrived, timed
+        /// out 10 seconds after StartTime without one, in progress before that.
+        /// </summary>
+        protected TestResult_e LogFileReceived()
+        {
+            if (ReceivedFiles.Count > 0)
+                return TestResult_e.Test_Success;
+            return (DateTime.Now - StartTime).TotalMilliseconds > 10000d ? TestResult_e.Test_Failed_Timeout : TestResult_e.Test_In_Progress;
+        }
 
         public abstract void ReceiveFiles(Dictionary<string,string> newFiles);
     }
