@@ -25,7 +25,11 @@ namespace Apps
         ERR_MEST_BURN_DEBUG_MODE ,
 
         ERR_UNSUPPORTED_PRODUCT,
-        ERR_CONNECTIVITY_ISSUE
+        ERR_CONNECTIVITY_ISSUE,
+        gIgnored,
+        PassWithExit,
+        FailForceRetry,
+        OPEN_WIZARD
     }
 }
 

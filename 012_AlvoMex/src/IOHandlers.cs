@@ -143,8 +143,8 @@ namespace AlvoMex
         }
 
         /// <summary>
-        /// The properties have getters only, so the values come from the file or from these
-        /// defaults.
+        /// The properties cannot be set from outside, so the values come from the file or from
+        /// these defaults.
         /// </summary>
         private List<ServerData> _servers = new List<ServerData>();
         public List<ServerData> Servers { get { return _servers; } }
@@ -156,15 +156,18 @@ namespace AlvoMex
         public List<string> Apns { get { return _apns; } }
 
         private bool _keepReport = false;
-        public bool KeepReport { get { return _keepReport; } }
+        [JsonProperty]
+        public bool KeepReport { get { return _keepReport; } private set { _keepReport = value; } }
 
         private bool _tacOnly = false;
-        public bool TacOnly { get { return _tacOnly; } }
+        [JsonProperty]
+        public bool TacOnly { get { return _tacOnly; } private set { _tacOnly = value; } }
 
         /// <summary>
         /// Default 0.08, which as a fraction is 8 percent.
         /// </summary>
         private double _allowedPercentFromCenter = 0.08;
-        public double AllowedPercentFromCenter { get { return _allowedPercentFromCenter; } }
+        [JsonProperty]
+        public double AllowedPercentFromCenter { get { return _allowedPercentFromCenter; } private set { _allowedPercentFromCenter = value; } }
     }
 }

@@ -134,7 +134,7 @@ namespace AlvoMex
         OK = LOGGED_IN, ERR_WRONG_USER_PASS = USERNAME_PASSWORD_ERROR, ERR_CONNECTION_TIMEOUT = CONNECTION_ERROR,
     };
 
-    public enum StatusBarField_e { USER_NAME, SERIAL_NUMBER, SELECTED_VEHICLE, TOOLS, SERVER_URL, };
+    public enum StatusBarField_e { USER_NAME, SERIAL_NUMBER, SELECTED_VEHICLE, TOOLS, SERVER_URL, FIELD_USERNAME = USER_NAME, FIELD_SN = SERIAL_NUMBER, FIELD_VEHICLE = SELECTED_VEHICLE, FIELD_CHECKLIST = TOOLS, FIELD_SERVERURL = SERVER_URL };
 
     /// <summary>
     /// The names are not in numeric order, so enum order cannot be used to compare revisions.

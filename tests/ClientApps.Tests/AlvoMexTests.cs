@@ -26,6 +26,8 @@ namespace ClientApps.Tests
             Assert.Equal("Local", configs.Servers[0].Name);
             Assert.Equal(Environments_e.AWS, configs.Servers[1].Environment);
             Assert.Contains("internet.test", configs.Apns);
+            Assert.True(configs.KeepReport);
+            Assert.Equal(0.05, configs.AllowedPercentFromCenter);
         }
 
         [Fact]
@@ -55,7 +57,7 @@ namespace ClientApps.Tests
             var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Pelritec", "InstallationCenter");
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "MEConfigs.json"),
-                "{\"Servers\":[{\"Name\":\"Local\",\"URL\":\"http://127.0.0.1:1\",\"BO\":\"http://127.0.0.1:1\"},{\"Name\":\"Cloud\",\"URL\":\"u\",\"BO\":\"b\",\"Environment\":\"AWS\"}],\"Apns\":[\"internet.test\"],\"KeepReport\":true}");
+                "{\"Servers\":[{\"Name\":\"Local\",\"URL\":\"http://127.0.0.1:1\",\"BO\":\"http://127.0.0.1:1\"},{\"Name\":\"Cloud\",\"URL\":\"u\",\"BO\":\"b\",\"Environment\":\"AWS\"}],\"Apns\":[\"internet.test\"],\"KeepReport\":true,\"AllowedPercentFromCenter\":0.05}");
         }
     }
 }

@@ -15,7 +15,6 @@ using Apps.UserControls;
 using SOLSANEX.SharedModels;
 using IxteVos;
 using AlvoMex;
-using MT_SeeQConnection;
 using Newtonsoft.Json;
 using TAPILAN;
 using TAPILAN.Structs;
@@ -106,7 +105,6 @@ namespace Apps.SharedStages.VehicleSelection
         public VehicleSelectionAndSignalTestStage(string title, InstallationCenterData installationCenterData, ToolCommunication toolCommunication, ConnectToSeeQModel connectToSeeQ) : base(title, installationCenterData)
         {
             _toolCommunication = toolCommunication;
-            bn = installationCenterData;
 
             _vehicleSelection = new UC_VehicleSelectionSignalTest();
             _vehicleSelection.Margin = new Thickness(0, 0, 0, 0);
@@ -136,7 +134,7 @@ namespace Apps.SharedStages.VehicleSelection
         {
             get
             {
-                return bn.LookupTables.AppReportStageTypes
+                return _installationCenterData.LookupTables.AppReportStageTypes
                     .Where(x => x.Name == "VehicleSelection")
                     .Select(x => x.AppReportStageTypeId)
                     .First();
@@ -233,7 +231,7 @@ namespace Apps.SharedStages.VehicleSelection
 
         private void ShowHideCANModeRow()
         {
-            if (bn.UserInfo.UserRoles.Contains("IC_CAN_NORMAL_MODE_ALLOWED"))
+            if (_installationCenterData.UserInfo.UserRoles.Contains("IC_CAN_NORMAL_MODE_ALLOWED"))
             {
                 ShowCANModeRow();
             }
@@ -298,7 +296,7 @@ namespace Apps.SharedStages.VehicleSelection
 
         private void ButtonMoreInfo_Click(object sender, RoutedEventArgs e)
         {
-            _toolCommunication.DoAction("WizardTool", ToolCommunication.Action.GotoSpecificStep, new string[] { JsonConvert.SerializeObject(bn.selectedVehicle) });
+            _toolCommunication.DoAction("WizardTool", ToolCommunication.Action.GotoSpecificStep, new string[] { JsonConvert.SerializeObject(_installationCenterData.selectedVehicle) });
         }
         
         /// <summary>
@@ -321,12 +319,12 @@ namespace Apps.SharedStages.VehicleSelection
                 ((AppReportWizardModel)_stageReport.AppReport.AppReportModel).AppReportWizardSignalSource.Clear();
                 foreach (var signal in _selectedProfile.Signals)
                 {
-                    var signalsSourceId = bn.LookupTables.SignalsSources
+                    var signalsSourceId = _installationCenterData.LookupTables.SignalsSources
                         .Where(x => x.SourceDescription == signal.SelectedSource.ToString())
                         .Select(x => (Guid?)x.SignalsSourceId)
                         .FirstOrDefault();
 
-                    var signalTypeId = bn.LookupTables.SignalTypes
+                    var signalTypeId = _installationCenterData.LookupTables.SignalTypes
                         .Where(x => x.SignalName == signal.ReportSignalName)
                         .Select(x => (Guid?)x.SignalTypeId)
                         .FirstOrDefault();
@@ -349,7 +347,7 @@ namespace Apps.SharedStages.VehicleSelection
 
                 TAPI_result_e detachRet = _mtSeeQAttach.AttachToSignals(new MT_SeeQAttach.callback_GetSignals(GetSignals));
 
-                VehicleSelected(bn.selectedVehicle);
+                VehicleSelected(_installationCenterData.selectedVehicle);
                 // The "BurnAgain" caption is also how OnEntry detects an earlier burn and keeps
                 // the source rows visible.
                 _vehicleSelection.buttonBurnProfile.Content = Application.Current.FindResource("BurnAgain").ToString();
@@ -421,7 +419,7 @@ namespace Apps.SharedStages.VehicleSelection
                 new RegularFile("etc/GS_CAN2.csv", gs_can2File)
             };
 
-            if (!bn.FeaturesDenied.Contains("ImsCfgFile"))
+            if (!_installationCenterData.FeaturesDenied.Contains("ImsCfgFile"))
             {
                 string strConfData;
                 if (GetRemConf(out strConfData) == TAPI_result_e.TAPI_RESULT_OK)
@@ -442,14 +440,14 @@ namespace Apps.SharedStages.VehicleSelection
             _vehicleInfoFiles = ffs.GetFilesAsDictionary(files);
             // WriteFiles fills a per-file result into _vehicleInfoFiles through ref. Only files
             // marked OK are added to the report, even when the overall result is a failure.
-            WriteFiles_Result_e writeFilesResult = ffs.WriteFiles(ref _vehicleInfoFiles, bn.SystemInfo.SerialNumber.SerialNumber, appToSwitch);
+            WriteFiles_Result_e writeFilesResult = ffs.WriteFiles(ref _vehicleInfoFiles, _installationCenterData.SystemInfo.SerialNumber.SerialNumber, appToSwitch);
             LastWriteChanged(writeFilesResult);
 
             foreach (var item in _vehicleInfoFiles)
             {
                 if (item.Value == TAPI_result_e.TAPI_RESULT_OK)
                 {
-                    _stageReport.AddFile(item.Key.FullFileName, Encoding.ASCII.GetBytes(item.Key.ToString()), bn.LookupTables.AppReportFileTypes.Where(x => x.Name == "Text File").Select(x => x.AppReportFileTypeId).First());
+                    _stageReport.AddFile(item.Key.FullFileName, Encoding.ASCII.GetBytes(item.Key.ToString()), _installationCenterData.LookupTables.AppReportFileTypes.Where(x => x.Name == "Text File").Select(x => x.AppReportFileTypeId).First());
                 }
 
             }
@@ -474,7 +472,7 @@ namespace Apps.SharedStages.VehicleSelection
                 bool hasCan2Signal = _selectedProfile.Signals.Any(x => x.SelectedSource == SignalSource_e.Digital);
                 // This flag is true when "VssWireSwitchApp" appears in FeaturesDenied, which is
                 // the reverse of what the name suggests. It drives whether VSSWire is removed.
-                bool hasVssWireSwitcherLicense = bn.FeaturesDenied.Contains("VssWireSwitchApp");
+                bool hasVssWireSwitcherLicense = _installationCenterData.FeaturesDenied.Contains("VssWireSwitchApp");
 
                 // CAN2 stays enabled only when some signal uses the Digital source; otherwise its
                 // enabled flag is removed.
@@ -723,7 +721,7 @@ namespace Apps.SharedStages.VehicleSelection
             }
 
             bool isVssSourceAnalog = selectedProfile.Signals.FirstOrDefault(x => x.SignalType == SignalType_e.VehicleSpeed).SelectedSource == SignalSource_e.Analog;
-            bool hasVssWireSwitcherLicense = bn.FeaturesDenied.Contains("VssWireSwitchApp");
+            bool hasVssWireSwitcherLicense = _installationCenterData.FeaturesDenied.Contains("VssWireSwitchApp");
 
             alfHandler.SetValue<bool>("AUXWire_enabled", true);
             alfHandler.SetValue<string>("AUXWire", AUXWire);
@@ -768,10 +766,10 @@ namespace Apps.SharedStages.VehicleSelection
             {
                 _vehicleSelection.cb_CarModel.SelectedIndex = 0;
             }
-            else if (!string.IsNullOrEmpty(bn.selectedVehicle?.VehicleModelName))
+            else if (!string.IsNullOrEmpty(_installationCenterData.selectedVehicle?.VehicleModelName))
             {
                 _vehicleSelection.cb_CarModel.SelectedItem = _vehicleSelection.cb_CarModel.Items
-                    .Cast<ComboBoxListItem>().Where(x => x.Text == bn.selectedVehicle.VehicleModelName).FirstOrDefault();
+                    .Cast<ComboBoxListItem>().Where(x => x.Text == _installationCenterData.selectedVehicle.VehicleModelName).FirstOrDefault();
             }
         }
 
@@ -827,12 +825,12 @@ namespace Apps.SharedStages.VehicleSelection
                 {
                     _vehicleSelection.cb_ProductionYear.SelectedIndex = 0;
                 }
-                else if (bn.selectedVehicle != null)
+                else if (_installationCenterData.selectedVehicle != null)
                 {
                     for (int i = 0; i < _vehicleSelection.cb_ProductionYear.Items.Count; i++)
                     {
                         ComboBoxListItem item = (ComboBoxListItem)_vehicleSelection.cb_ProductionYear.Items[i];
-                        if (item.Text == bn.selectedVehicle.ProductionYear.ToString())
+                        if (item.Text == _installationCenterData.selectedVehicle.ProductionYear.ToString())
                         {
                             _vehicleSelection.cb_ProductionYear.SelectedIndex = i;
                             break;
@@ -890,10 +888,10 @@ namespace Apps.SharedStages.VehicleSelection
             {
                 _vehicleSelection.cb_engineType.SelectedIndex = 0;
             }
-            else if (bn.selectedVehicle != null)
+            else if (_installationCenterData.selectedVehicle != null)
             {
                 _vehicleSelection.cb_engineType.SelectedItem = _vehicleSelection.cb_engineType.Items
-                    .Cast<ComboBoxListItem>().Where(x => x.Text == bn.selectedVehicle.EngineType).FirstOrDefault(); ;
+                    .Cast<ComboBoxListItem>().Where(x => x.Text == _installationCenterData.selectedVehicle.EngineType).FirstOrDefault(); ;
             }
         }
 
@@ -935,10 +933,10 @@ namespace Apps.SharedStages.VehicleSelection
             {
                 _vehicleSelection.cb_EngineCapacity.SelectedIndex = 0;
             }
-            else if (bn.selectedVehicle != null)
+            else if (_installationCenterData.selectedVehicle != null)
             {
                 _vehicleSelection.cb_EngineCapacity.SelectedItem = _vehicleSelection.cb_EngineCapacity.Items
-                    .Cast<ComboBoxListItem>().Where(x => x.Text == bn.selectedVehicle.EngineCapacity).FirstOrDefault(); ;
+                    .Cast<ComboBoxListItem>().Where(x => x.Text == _installationCenterData.selectedVehicle.EngineCapacity).FirstOrDefault(); ;
             }
         }
 
@@ -961,7 +959,7 @@ namespace Apps.SharedStages.VehicleSelection
             {
                 // The country name is localized through resources when a matching key exists.
                 // Otherwise the raw name is shown, and "N/A" is used when there is no country id.
-                string countryName = vehicle.productionCountryID != null ? bn.LookupTables.Countries.Where(x => x.CountriesId == vehicle.productionCountryID).FirstOrDefault().CountryName : "N/A";
+                string countryName = vehicle.productionCountryID != null ? _installationCenterData.LookupTables.Countries.Where(x => x.CountriesId == vehicle.productionCountryID).FirstOrDefault().CountryName : "N/A";
                 string productionCountry = this.TryFindResource(countryName)?.ToString() ?? string.Empty;
                 if (productionCountry == string.Empty)
                 {
@@ -988,10 +986,10 @@ namespace Apps.SharedStages.VehicleSelection
             {
                 _vehicleSelection.cb_ProductionCountry.SelectedIndex = 0;
             }
-            else if (bn.selectedVehicle != null)
+            else if (_installationCenterData.selectedVehicle != null)
             {
                 _vehicleSelection.cb_ProductionCountry.SelectedItem = _vehicleSelection.cb_ProductionCountry.Items
-                    .Cast<ComboBoxListItem>().Where(x => x.Text == bn.selectedVehicle.ProductionCountry).FirstOrDefault(); ;
+                    .Cast<ComboBoxListItem>().Where(x => x.Text == _installationCenterData.selectedVehicle.ProductionCountry).FirstOrDefault(); ;
             }
         }
 
@@ -1033,10 +1031,10 @@ namespace Apps.SharedStages.VehicleSelection
             {
                 _vehicleSelection.cb_Trim.SelectedIndex = 0;
             }
-            else if (bn.selectedVehicle != null)
+            else if (_installationCenterData.selectedVehicle != null)
             {
                 _vehicleSelection.cb_Trim.SelectedItem = _vehicleSelection.cb_Trim.Items
-                    .Cast<ComboBoxListItem>().Where(x => x.Text == bn.selectedVehicle.Trim).FirstOrDefault(); ;
+                    .Cast<ComboBoxListItem>().Where(x => x.Text == _installationCenterData.selectedVehicle.Trim).FirstOrDefault(); ;
             }
         }
 
@@ -1086,10 +1084,10 @@ namespace Apps.SharedStages.VehicleSelection
             {
                 _vehicleSelection.cb_Profile.SelectedIndex = 0;
             }
-            else if (bn.selectedVehicle != null)
+            else if (_installationCenterData.selectedVehicle != null)
             {
                 _vehicleSelection.cb_Profile.SelectedItem = _vehicleSelection.cb_Profile.Items
-                    .Cast<ComboBoxListItem>().Where(x => x.Text == bn.selectedVehicle.Profile).FirstOrDefault(); ;
+                    .Cast<ComboBoxListItem>().Where(x => x.Text == _installationCenterData.selectedVehicle.Profile).FirstOrDefault(); ;
             }
         }
 
@@ -1184,7 +1182,7 @@ namespace Apps.SharedStages.VehicleSelection
                 EngineCapacity = _vehicleSelection.cb_EngineCapacity.SelectedItem.ToString(), ProductionCountry = _vehicleSelection.cb_ProductionCountry.SelectedItem.ToString(),
                 Trim = _vehicleSelection.cb_Trim.SelectedItem.ToString(), Profile = _vehicleSelection.cb_Profile.SelectedItem.ToString()};
 
-            bn.selectedVehicle = selected;
+            _installationCenterData.selectedVehicle = selected;
         }
 
         private void FillManufacturerCombobox()
@@ -1226,10 +1224,10 @@ namespace Apps.SharedStages.VehicleSelection
             }
             else
             {
-                if (bn.selectedVehicle != null)
+                if (_installationCenterData.selectedVehicle != null)
                 {
                     _vehicleSelection.cb_Manufacturer.SelectedItem = _vehicleSelection.cb_Manufacturer.Items
-                        .Cast<ComboBoxListItem>().Where(x => x.Text == bn.selectedVehicle.ManufacturerName).FirstOrDefault(); ;
+                        .Cast<ComboBoxListItem>().Where(x => x.Text == _installationCenterData.selectedVehicle.ManufacturerName).FirstOrDefault(); ;
                 }
             }
         }
@@ -1259,7 +1257,7 @@ namespace Apps.SharedStages.VehicleSelection
                 }
 
                 // The Analog option is offered only when "vss" is not in FeaturesDenied.
-                bool hasAnaloSpeed = !bn.FeaturesDenied.Contains("vss");
+                bool hasAnaloSpeed = !_installationCenterData.FeaturesDenied.Contains("vss");
                 if (hasAnaloSpeed)
                 {
                     comboItems.Add(FindResource("Analog").ToString());

@@ -1,28 +1,15 @@
-using Apps.SOLSANEXModel;
 using Apps.MVVM;
-using Apps.Settings;
 using Apps.SharedStages.ConnectToSeeQ.Models;
 using Apps.SharedStages.ConnectToSeeQ.Views;
-using Apps.Views;
 using SOLSANEX.SharedModels;
 using IxteVos;
-using IxteVos.BusinessLogic;
-using Models;
-using MT_Report;
 using Newtonsoft.Json.Linq;
-using DataLayer = DataLayer.Settings;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using Xceed.Wpf.Toolkit;
-using Models.Helpers;
-using bn;
 using AlvoMex;
-using Xceed.Wpf.Toolkit.Core.Converters;
-using SOLSANEX.Models;
 using System.Windows.Media.Imaging;
-using bn.SystemInfo.Hardware.ncu;
 using System.Windows.Media;
 
 namespace Apps.SharedStages.ConnectToSeeQ.ViewModels
@@ -72,7 +59,7 @@ namespace Apps.SharedStages.ConnectToSeeQ.ViewModels
                     ButtonForeground = new SolidColorBrush(IsNextValidated ? Color.FromArgb(255, 150, 161, 180) : Color.FromArgb(255, 0, 177, 196));  
 
                     if (IsNextValidated)
-                        SerialNumberUpdated(bn.SystemInfo.SerialNumber.SerialNumber);
+                        SerialNumberUpdated(_installationCenterData.SystemInfo.SerialNumber.SerialNumber);
                 });
             }
         }
@@ -112,7 +99,7 @@ namespace Apps.SharedStages.ConnectToSeeQ.ViewModels
             get
             {
                 // First throws if no stage type named Connection exists.
-                return bn.LookupTables.AppReportStageTypes.Where(x => x.Name == "Connection").Select(x => x.AppReportStageTypeId).First();
+                return _installationCenterData.LookupTables.AppReportStageTypes.Where(x => x.Name == "Connection").Select(x => x.AppReportStageTypeId).First();
             }
         }
 

@@ -3,7 +3,6 @@ using SOLSANEX.SharedModels;
 using SOLSANEX.SharedModels.AppSettings;
 using IxteVo.TAC;
 using IxteVos;
-using Models.Signing;
 using Newtonsoft.Json.Linq;
 using Python.Runtime;
 using System;

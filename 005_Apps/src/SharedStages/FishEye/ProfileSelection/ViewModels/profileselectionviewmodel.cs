@@ -43,7 +43,7 @@ namespace Apps.SharedStages.FishEye.ProfileSelection.ViewModels
         {
             get
             {
-                var items = from recognitionGradeType in bn.LookupTables.AppReportStageTypes
+                var items = from recognitionGradeType in _installationCenterData.LookupTables.AppReportStageTypes
                             where recognitionGradeType.Name == "ShieldProfile"
                             select recognitionGradeType.AppReportStageTypeId;
 
