@@ -70,7 +70,7 @@ namespace AlvoMex
     {
 
         #region Enum
-        public enum Action { OpenTool, SelectVehicle, NextUnit }
+        public enum Action { OpenTool, SelectVehicle, NextUnit, Connect = OpenTool, Open = OpenTool, GotoSpecificStep = OpenTool, Disconnect = SelectVehicle, OpenWhmclonetool = NextUnit, Applications_CloseToToolbar = NextUnit }
         #endregion
 
         #region Delegates

@@ -142,7 +142,8 @@ namespace AlvoMex
     public enum BomRevision_e { UNKNOWN, REV1_0_1, REV2_0_2, REV2_0_3, REV2_0_4, REV2_0_5, REV2_0_6, REV3_0_7, REV3_0_8, REV3_0_9, REV4_0_10, REV4_1_11, REV5_0_12, REV5_0_13, REV5_0_14, REV5_1_15, REV5_2_16, REV5_2_17, REV5_2_18, REV5_2_19, REV5_3_22, REV5_2_23, REV5_5_20 };
     public enum Product_e { UNKNOWN, BRD000301, BRD000854 };
     public enum Manufacturer_e { UNKNOWN, SCC };
-    public enum InstallationCenterApp_e { Wizard, CloneTool, ShieldPlus, AlertConfig, AlertConfigShield, ShieldPlusValidator, Peripherals, CalibrationTool, CertificationTool, SeeQUpdateTool, MasterTemplateTool, FishEye, FwUpdateTool, SystemValidationTool, FisheyeWide };
+    public enum InstallationCenterApp_e { Wizard, CloneTool, ShieldPlus, AlertConfig, AlertConfigShield, ShieldPlusValidator, Peripherals, CalibrationTool, CertificationTool, SeeQUpdateTool, MasterTemplateTool, FishEye, FwUpdateTool, SystemValidationTool, FisheyeWide, WHCloneTool,
+        FishEyeWide = FisheyeWide, Configuration = AlertConfig, PERIPHERALS_TOOL = Peripherals, Certification = CertificationTool, Shield = ShieldPlus };
 
     public enum WsError_e { NO_ERROR, INVALID_WEBSERVER, INVALID_DB, INVALID_REQUEST, INVALID_PARAMETERS, INVALID_REPLY, GENERAL_ERROR };
 
