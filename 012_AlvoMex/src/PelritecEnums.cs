@@ -154,7 +154,8 @@ namespace AlvoMex
     /// </summary>
     public enum Environments_e { AZURE, AWS };
 
-    public enum VehicleSelectionComboBox_e { manufacturer, model, year, engineType, engineCapacity, productionCountry, trim, profile };
+    public enum VehicleSelectionComboBox_e { manufacturer, model, year, engineType, engineCapacity, productionCountry, trim, profile,
+        Manufacturer = manufacturer, CarModel = model, ProductionYear = year, EngineType = engineType, EngineCapacity = engineCapacity, ProductionCountry = productionCountry, Trim = trim, Profile = profile };
 
     public enum Units_e { METRIC, IMPERIAL }
 
@@ -177,5 +178,16 @@ namespace AlvoMex
         TAC_TOO_STRONG_HOOD_REFLECTION,
         TAC_SUCCESS = NO_TAC_ERROR
     }
+
+    /// <summary>
+    /// CAN2 mode of the unit (Silent: listen only); Default: none chosen yet.
+    /// </summary>
+    public enum CAN_MODE { Default, Silent, Normal }
+
+    /// <summary>
+    /// Where the unit takes a vehicle signal from: the CAN2 bus (Digital), the analog speed wire, the AUX wire
+    /// (Invert = active low), or nowhere. The names are the SourceDescription of the back-end's signal sources.
+    /// </summary>
+    public enum SignalSource_e { Digital, Analog, AnalogInvert, Aux, AuxInvert, Disabled }
     #endregion
 }

@@ -14,5 +14,27 @@ namespace Models
         public string productionYearBegin { get; set; }
 
         public string productionYearEnd { get; set; }
+
+        public Guid vehicleID { get; set; }
+
+        public Guid? engineType { get; set; }
+
+        public int? engineCapacity { get; set; }
+
+        public Guid? productionCountryID { get; set; }
+
+        public string trim { get; set; }
+
+        /// <summary>
+        /// The ids of the vehicle's signals profiles (Profile.vehicleSignalsProfileID).
+        /// </summary>
+        public Guid?[] canProfiles { get; set; } = new Guid?[0];
+
+        public string vehiclePictureGeneralPath { get; set; }
+
+        /// <summary>
+        /// Pulses of the analog speed wire (VSS); 0 when unknown.
+        /// </summary>
+        public int speedAnalogVSS { get; set; }
     }
 }

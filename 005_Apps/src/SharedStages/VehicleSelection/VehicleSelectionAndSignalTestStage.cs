@@ -501,7 +501,7 @@ namespace Apps.SharedStages.VehicleSelection
             MT_FfsIo ffs = MT_FfsIo.Instance;
             String eyeReadString = "";
 
-            TAPI_result_e ret = ffs.ReadFile("etc/rem.conf", out eyeReadString);
+            TAPI_result_e ret = ffs.ReadFile("etc/rem.conf", ref eyeReadString);
             retData = "";
             if (ret != TAPI_result_e.TAPI_RESULT_OK)
                 return ret;

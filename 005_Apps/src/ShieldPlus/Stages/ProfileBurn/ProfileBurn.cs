@@ -11,11 +11,9 @@ namespace ShieldPlus.Stages.ProfileBurn
     class ProfileBurn:StageTemplate
     {
 
-        protected InstallationCenterData _installationCenterData;
         public ProfileBurn(string title, InstallationCenterData installationCenterData)
             : base(title, installationCenterData)
         {
-            _installationCenterData = installationCenterData;
         }
         public override Guid StageTypeId
         {
