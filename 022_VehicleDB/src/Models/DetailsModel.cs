@@ -173,9 +173,9 @@ namespace VehicleDB.Models
 
             SetIsExtended(canMsg);
             // Unlike the other CAN signals, the reverse message is appended to
-            // ProfileData.CanMessages, so every read of ReverseCAN adds it again; a binding that
-            // re-reads this property adds a duplicate entry each time.
-            ProfileData.CanMessages.Add(canMsg);
+            // ProfileData.CanMessages, once however often ReverseCAN is read.
+            if (!ProfileData.CanMessages.Contains(canMsg))
+                ProfileData.CanMessages.Add(canMsg);
             return true;
         }
 

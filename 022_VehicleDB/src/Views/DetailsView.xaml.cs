@@ -1,5 +1,3 @@
-using Apps.AMT;
-using SOLSANEX.PersistantObjects;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,0 +1,16 @@
+namespace Models
+{
+    /// <summary>
+    /// The vehicle signal a catalogue CAN message carries.
+    /// </summary>
+    public enum SignalType
+    {
+        Speed,
+        BlinkerRight,
+        BlinkerLeft,
+        Wipers,
+        Brake,
+        HighBeam,
+        Reverse
+    }
+}
