@@ -18,6 +18,10 @@ namespace Models
 
         public string Name { get; set; }
 
+        public SignalType SignalType { get; set; }
+
+        public bool IsExtended { get; set; }
+
         public string externalFunction { get; set; }
         public string mask { get; set; }
         public string code { get; set; }

@@ -39,6 +39,14 @@ namespace Models
 
         public string CanWiresDescription { get; set; }
 
+        public string CanHighWireDescription { get; set; }
+
+        public string CanLowWireDescription { get; set; }
+
+        public string canHighODBIIPin { get; set; }
+
+        public string canLowODBIIPin { get; set; }
+
         public ProfilePictureStruct[] profilePictures { get; set; } = new ProfilePictureStruct[0];
     }
 }
