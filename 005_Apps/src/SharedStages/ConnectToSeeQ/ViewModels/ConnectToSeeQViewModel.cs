@@ -28,9 +28,9 @@ namespace Apps.SharedStages.ConnectToSeeQ.ViewModels
         private ImageSource _buttonIcon;
         private Brush _buttonForeground;
 
-        public ConnectToSeeQViewModel(string title, InstallationCenterData installationCenterData, bool checkPeripherals, InstallationCenterApp_e icApp) : base(title, installationCenterData)
+        public ConnectToSeeQViewModel(string title, InstallationCenterData icData, bool notification, InstallationCenterApp_e toolType) : base(title, icData)
         {
-            ConnectToSeeQ = new ConnectToSeeQModel(checkPeripherals, _stageReport, icApp, installationCenterData, false);
+            ConnectToSeeQ = new ConnectToSeeQModel(notification, _stageReport, toolType, icData, false);
 
             ConnectToSeeQ.MessageEvent += new MessageDelegate(Model_Message);
             ConnectToSeeQ.LastWriteChangedEvent += new LastWriteChangedDelegate(Model_LastWriteChangedEvent);
