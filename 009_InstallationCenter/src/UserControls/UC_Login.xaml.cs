@@ -56,7 +56,7 @@ namespace InstallationCenter.UserControls
             }
             else
             {
-                var loginStatus = LoginStatus_e.FATAL_ERROR;
+                var loginStatus = LoginStatus_e.UNKNOWN_ERROR;
                 try
                 {
                     Dictionary<string, string> parameters = new Dictionary<string, string>()
@@ -72,9 +72,9 @@ namespace InstallationCenter.UserControls
                     List<string> roles = new List<string>();
                     switch (requestStatus)
                     {
-                        case RequestStatus_e.DB_STATUS_OK:
-                        case RequestStatus_e.DB_SUCCESSFUL_INSERT:
-                        case RequestStatus_e.DB_SUCCESSFUL_UPDATE:
+                        // DataLayer gives the login's status from an OK reply and from a 400 one.
+                        case RequestStatus_e.OK:
+                        case RequestStatus_e.BadRequest:
 
                             // Enum.Parse throws if the reply carries a status name that
                             // LoginStatus_e does not define. A missing LoginStatus or
@@ -89,7 +89,7 @@ namespace InstallationCenter.UserControls
 
                             switch (loginStatus)
                             {
-                                case LoginStatus_e.LOGIN_DENIED:
+                                case LoginStatus_e.BLOCKED:
                                     MessageBox.Show(FindResource("UserBlocked"), FindResource("LoginFailed"), MessageBoxButton.OK, MessageBoxImage.Error,MessageBoxResult.None);
                                     break;
                                 case LoginStatus_e.OK:
@@ -115,7 +115,7 @@ namespace InstallationCenter.UserControls
                                         pnlCaptcha.Visibility = Visibility.Visible;
                                     }
                                     break;
-                                case LoginStatus_e.RESET_PASSWORD:
+                                case LoginStatus_e.RESET_PASSWORD_REQUIRED:
                                     
                                     MessageBoxResult dialogResult = MessageBox.Show(FindResource("ResetPasswordRequired"), FindResource("ResetPasswordRequiredTitle"), MessageBoxButton.OKCancel, MessageBoxImage.Information);
                                     if (dialogResult == MessageBoxResult.OK)
@@ -129,7 +129,7 @@ namespace InstallationCenter.UserControls
                                     }
 
                                     break;
-                                case LoginStatus_e.WRONG_VERSION:
+                                case LoginStatus_e.INVALID_APP_VERSION:
                                     MessageBoxResult updateResult = MessageBox.Show(FindResource("InvalidVersion"), FindResource("LoginFailed"), MessageBoxButton.OKCancel, MessageBoxImage.Error, MessageBoxResult.None);
                                     if (updateResult == MessageBoxResult.OK)
                                     {
@@ -139,34 +139,34 @@ namespace InstallationCenter.UserControls
                                 case LoginStatus_e.DELETED:
                                     MessageBox.Show(FindResource("DELETED"), FindResource("LoginFailed"), MessageBoxButton.OK, MessageBoxImage.Error,MessageBoxResult.None);
                                     break;
-                                case LoginStatus_e.VERSION_EXPIRED:
+                                case LoginStatus_e.LOG_EXPIRED:
                                     MessageBox.Show(FindResource("LOG_EXPIRED"), FindResource("LoginFailed"), MessageBoxButton.OK, MessageBoxImage.Error,MessageBoxResult.None);
                                     break;
-                                case LoginStatus_e.FATAL_ERROR:
+                                case LoginStatus_e.UNKNOWN_ERROR:
                                     MessageBox.Show(FindResource("UNKNOWN_ERROR"), FindResource("LoginFailed"), MessageBoxButton.OK, MessageBoxImage.Error,MessageBoxResult.None);
                                     break;
-                                case LoginStatus_e.HTTP_ERROR:
+                                case LoginStatus_e.CONNECTION_ERROR:
                                     MessageBox.Show(FindResource("CONNECTION_ERROR"), FindResource("LoginFailed"), MessageBoxButton.OK, MessageBoxImage.Error,MessageBoxResult.None);
                                     break;
                                 default:
                                     // This fallback shows the request status code, not the login
-                                    // status, so an unknown login status is reported as a success
-                                    // code.
+                                    // status, so an unknown login status is reported with the reply's
+                                    // status code.
                                     MessageBox.Show(string.Format(FindResource("GeneralError"), (int)requestStatus), FindResource("LoginFailed"), MessageBoxButton.OK, MessageBoxImage.Error,MessageBoxResult.None);
                                     break;
                             }
                             break;
 
-                        case RequestStatus_e.DB_STATUS_ERROR:
+                        case RequestStatus_e.INVALID_DB:
                             MessageBox.Show(string.Format(FindResource("DBError"), (int)requestStatus), FindResource("Error"), MessageBoxButton.OK, MessageBoxImage.Error,MessageBoxResult.None);
                             break;
-                        case RequestStatus_e.DB_PARAMETERS_ERROR:
+                        case RequestStatus_e.INVALID_PARAMETER:
                             MessageBox.Show(string.Format(FindResource("ParameterError"), (int)requestStatus), FindResource("Error"), MessageBoxButton.OK, MessageBoxImage.Error,MessageBoxResult.None);
                             break;
-                        case RequestStatus_e.DB_REPLY_ERROR:
+                        case RequestStatus_e.INVALID_REPLY:
                             MessageBox.Show(string.Format(FindResource("ReplyError"), (int)requestStatus), FindResource("Error"), MessageBoxButton.OK, MessageBoxImage.Error,MessageBoxResult.None);
                             break;
-                        case RequestStatus_e.DB_REQUEST_ERROR:
+                        case RequestStatus_e.INVALID_REQUEST:
                             MessageBox.Show(string.Format(FindResource("RequestError"), (int)requestStatus), FindResource("Error"), MessageBoxButton.OK, MessageBoxImage.Error,MessageBoxResult.None);
                             break;
                         default:

@@ -145,7 +145,7 @@ namespace InstallationCenter.UserControls
             {
                 appButton.Visibility = Visibility.Visible;
                 if (appButton.Tag != null)
-                    (appButton.Tag as TextBlock).Visibility = Visibility;
+                    (appButton.Tag as TextBlock).Visibility = Visibility.Visible;
             }
             // Enabling is decided separately from visibility. disabledTools must not be null.
             appButton.IsEnabled = !disabledTools.Contains(appName);
