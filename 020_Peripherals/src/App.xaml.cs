@@ -51,7 +51,7 @@ namespace Peripherals
         protected override void CreateReport()
         {
             // The report must be assigned before the base call, which works on _appReport.
-            _appReport = new AppReportsRepository.BaseAppReport("PeripheralsReport");
+            _appReport = new IxteVo.AppReportsRepository.BaseAppReport("PeripheralsReport");
             base.CreateReport();
         }
     }

@@ -1,15 +1,12 @@
 using Apps;
 using Apps.MVVM;
-using Apps.Reports;
 using Apps.SharedStages.ConnectToSeeQ.Models;
 
-using SOLSANEX.DB.Services.Columns;
 using SOLSANEX.SharedModels;
 using SOLSANEX.SharedModels.AppSettings;
 
 using IxteVos;
 
-using Peripherals.Stages.Dialogs;
 using Peripherals.Stages.Models;
 
 using System;
@@ -66,7 +63,7 @@ namespace Peripherals.Stages.ViewModels
         private readonly List<string> _gsmLog = new List<string>();
         private int _noProviderCounter = 0;
         private int _noProviderMax = 10;
-        private bool _inProcess = false;
+        private volatile bool _inProcess = false;
 
         #endregion
 
@@ -392,7 +389,7 @@ namespace Peripherals.Stages.ViewModels
                     _noProviderCounter = 0;
                     // OK needs every field plus a server response of "OK". An empty response means
                     // no API call has been seen yet.
-                    ret = GsmModel.Response == "OK" ? PeripheralStatusCode.OK : string.IsNullOrEmpty(GsmModel.Response) ? PeripheralStatusCode.GSMAPIMissing : PeripheralStatusCode.GSMResponseError;
+                    ret = GsmModel.Response == "OK" ? PeripheralStatusCode.OK : string.IsNullOrEmpty(GsmModel.Response) ? PeripheralStatusCode.GSMNoResponse : PeripheralStatusCode.GSMErrorInResponse;
                 }
             }
 
