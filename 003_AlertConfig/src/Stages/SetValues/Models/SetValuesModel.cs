@@ -217,7 +217,7 @@ namespace AlertConfig.Stages.SetValues.Models
 
             // WriteFiles updates prepared by reference with a result for each file. Those results
             // drive the report below.
-            MT_FfsIo.WriteFiles_Result_e ret = _ffsIo.WriteFiles(ref prepared, _icData.SystemInfo.SerialNumber.SerialNumber);
+            WriteFiles_Result_e ret = _ffsIo.WriteFiles(ref prepared, _icData.SystemInfo.SerialNumber.SerialNumber);
 
             LastWriteChanged(ret);
 
@@ -233,7 +233,7 @@ namespace AlertConfig.Stages.SetValues.Models
             }
 
             // Moving on to the next stage is allowed only when the whole write succeeded.
-            if (ret == MT_FfsIo.WriteFiles_Result_e.Ok)
+            if (ret == WriteFiles_Result_e.Ok)
             {
                 IsNextValidated(true);
                 BurnEnabled = false;
