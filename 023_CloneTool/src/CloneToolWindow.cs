@@ -5,7 +5,6 @@ namespace CloneTool
     using Apps;
     using CloneTool.Stages.ProfileBurn.ViewModels;
     using CloneTool.Stages.ProfileBurn.Views;
-    using Models.InstallationCenterModels;
     using AlvoMex;
     using Newtonsoft.Json;
     using System;

@@ -7,7 +7,7 @@ using System.ComponentModel;
 using Apps;
 using Apps.MVVM;
 using SOLSANEX.SharedModels;
-using CloneTool.Stages.Utilities;
+using DataLayer;
 using AlvoMex;
 using Newtonsoft.Json.Linq;
 using System.Windows;

@@ -6,7 +6,6 @@ namespace CloneTool.Stages.ProfileBurn.ViewModels
     using Apps.SharedStages.ConnectToSeeQ.ViewModels;
     using CloneTool.Stages.ProfileBurn.Models;
     using CloneTool.Stages.ProfileBurn.Views;
-    using Models.InstallationCenterModels;
     using AlvoMex;
     using Newtonsoft.Json;
     using System;
