@@ -41,13 +41,16 @@ namespace Apps
         /// toolCommunication, set on the tool's AppDomain), points DataLayer at its server with its
         /// token and shows the window T(icData, toolCommunication). Without the hand-over the tool
         /// was not opened by the Installation Center, whose login and version checks it needs: it
-        /// says so and ends.
+        /// says so and ends. The Installation Center runs a tool again in the same AppDomain, so
+        /// the Application made on the first run stays and the window is shown as a dialog
+        /// (Application.Run would shut the thread's dispatcher down for the next run).
         /// </summary>
         public static void ToolInit<T>() where T : Window
         {
-            bool hosted = Application.Current != null;
-            Application application = Application.Current ?? new Application();
-            application.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/Apps;component/Dictionaries/Dictionary.en-US.xaml") });
+            if (Application.Current == null)
+            {
+                new Application { ShutdownMode = ShutdownMode.OnExplicitShutdown }.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/Apps;component/Dictionaries/Dictionary.en-US.xaml") });
+            }
 
             string icDataJson = AppDomain.CurrentDomain.GetData("icDataJson") as string;
             ToolCommunication toolCommunication = AppDomain.CurrentDomain.GetData("toolCommunication") as ToolCommunication;
@@ -63,10 +66,8 @@ namespace Apps
             WebServiceRequest.AccessToken = icData.AccessToken;
 
             T window = (T)Activator.CreateInstance(typeof(T), icData, toolCommunication);
-            if (hosted)
-                window.ShowDialog();
-            else
-                application.Run(window);
+            Application.Current.MainWindow = window;
+            window.ShowDialog();
         }
 
         protected AppTemplate(InstallationCenterData icData, ToolCommunication toolCommunication)
