@@ -5,7 +5,6 @@ using AlvoMex;
 using Apps;
 using System.Windows.Controls;
 using IxteVo.AppReportsRepository;
-using TAPILAN_Wrapper;
 using AlertConfig.Stages.SetValues.Views;
 using AlertConfig.Stages.SetValues.ViewModels;
 using Apps.SharedStages.ConnectToSeeQ.Views;

@@ -4,14 +4,11 @@ using System.Linq;
 using System.Text;
 using System.Windows.Input;
 using System.Globalization;
-using Apps.Properties;
 using Apps.MVVM;
 using TAPILAN.Structs;
 using System.IO;
-using AlertConfig.Commands;
 using Newtonsoft.Json;
 using System.Xml.Serialization;
-using MT_Report;
 using Newtonsoft.Json.Linq;
 using IxteVos;
 
