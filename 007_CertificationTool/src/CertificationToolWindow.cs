@@ -7,9 +7,6 @@ using IxteVos.AppReportsRepository;
 using Apps.SharedStages.ConnectToSeeQ.ViewModels;
 using Apps.SharedStages.ConnectToSeeQ.Views;
 
-using Apps.SharedStages.CloseStage.Views;
-using Apps.SharedStages.CloseStage.ViewModels;
-
 //ownStage
 using CertificationTool.Stages.RegulationAndInstallationCheck.Views;
 using CertificationTool.Stages.RegulationAndInstallationCheck.ViewModels;

@@ -198,7 +198,7 @@ namespace CertificationTool.Stages.RegulationAndInstallationCheck.Models
                     // cleared first.
                     TestChecks.ForEach(x=>x.IsChecked = false);
                    //Report results to app report
-                    _stageReport.AppReport.AppReportModel.RegulationId = value.RegulationID;
+                    ((AppReportCertToolModel)_stageReport.AppReport.AppReportModel).RegulationId = value.RegulationID;
 
 
                     var sysConfReq = new SysConfigReqModel();
@@ -255,7 +255,7 @@ namespace CertificationTool.Stages.RegulationAndInstallationCheck.Models
                         Message(error, FindResource("Error"), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
                         // Clears the recorded regulation so a report does not name one whose
                         // configuration failed to load.
-                        _stageReport.AppReport.AppReportModel.RegulationId = null;
+                        ((AppReportCertToolModel)_stageReport.AppReport.AppReportModel).RegulationId = null;
                         SystemConfiguration = null;
                         // Setting null skips the block above, so this does not loop back into the
                         // request.

@@ -362,9 +362,9 @@ namespace CertificationTool.Stages.VehicleClientInfoStage.Models
 
             // The report is only filled and sent after the files were written and zero speed was
             // seen.
-            MT_FfsIo.WriteFiles_Result_e res = AddFeaturesToReportAndBurn();
+            WriteFiles_Result_e res = AddFeaturesToReportAndBurn();
 
-            if (res == MT_FfsIo.WriteFiles_Result_e.WriteFiles_Succeeded)
+            if (res == WriteFiles_Result_e.WriteFiles_Succeeded)
             {
                 ReportData();
                 // First throws if the lookup table has no "FINISHED" status.
@@ -405,7 +405,7 @@ namespace CertificationTool.Stages.VehicleClientInfoStage.Models
 
                 // Before a successful certification the id is null and a null parameter is passed.
                 request.SetParameters(new string[] { _stageReport.AppReport.AppReportId?.ToString() });
-                var result = request.GetReply(out var PDF);
+                var result = request.GetReply(out byte[] PDF);
 
                 if (result == RequestStatus_e.Success)
                 {                    
@@ -424,7 +424,7 @@ namespace CertificationTool.Stages.VehicleClientInfoStage.Models
         /// Builds the feature list (all mandatory plus checked optional ones), records each in the
         /// report, and collects the files mapped to those features before writing them to the unit.
         /// </summary>
-        private MT_FfsIo.WriteFiles_Result_e AddFeaturesToReportAndBurn()
+        private WriteFiles_Result_e AddFeaturesToReportAndBurn()
         {
             var featureFilesMap = _installationCheckModel.SystemConfiguration.FileModels;
 
@@ -471,7 +471,7 @@ namespace CertificationTool.Stages.VehicleClientInfoStage.Models
                             }
                             else
                             {
-                                files.Add(new RegularFile(fileName, fileContent, null), TAPI_result_e.Address_NotFound);
+                                files.Add(new RegularFile(fileName, fileContent), TAPI_result_e.Address_NotFound);
                             }
                         }
                     }
@@ -482,7 +482,7 @@ namespace CertificationTool.Stages.VehicleClientInfoStage.Models
             return res;
         }
 
-        private MT_FfsIo.WriteFiles_Result_e Burn(Dictionary<FFSFile, TAPI_result_e> files)
+        private WriteFiles_Result_e Burn(Dictionary<FFSFile, TAPI_result_e> files)
         {
             Mouse.SetCursor(Cursors.Wait);
             var result = _mt_FfsIo.WriteFiles(ref files, _stageReport.AppReport.SerialNumber);
@@ -501,10 +501,10 @@ namespace CertificationTool.Stages.VehicleClientInfoStage.Models
                             .FirstOrDefault());
                 }
             }
-            if (result == MT_FfsIo.WriteFiles_Result_e.WriteFiles_Succeeded || result == MT_FfsIo.WriteFiles_Result_e.WriteFiles_Succeeded_attach)
+            if (result == WriteFiles_Result_e.WriteFiles_Succeeded || result == WriteFiles_Result_e.WriteFiles_Succeeded_attach)
             {
                 // Burn Succeeded
-                result = MT_FfsIo.WriteFiles_Result_e.WriteFiles_Succeeded;
+                result = WriteFiles_Result_e.WriteFiles_Succeeded;
                 // Reset before attaching so a zero-speed reading left over from an earlier burn
                 // cannot end the wait early.
                 _speedOk = false;
@@ -524,7 +524,7 @@ namespace CertificationTool.Stages.VehicleClientInfoStage.Models
                     Message(FindResource("InvalidSpeed"), FindResource("Error"), MessageBoxButton.OK, MessageBoxImage.Error);
                     // A burn that wrote the files but never saw zero speed returns
                     // WriteFiles_SpeedNotZero, so CertifyMobileyUnit does not send the report.
-                    result = MT_FfsIo.WriteFiles_Result_e.WriteFiles_SpeedNotZero;
+                    result = WriteFiles_Result_e.WriteFiles_SpeedNotZero;
                 }
             }
             else

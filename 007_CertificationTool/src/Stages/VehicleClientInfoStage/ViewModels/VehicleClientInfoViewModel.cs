@@ -34,7 +34,7 @@ namespace CertificationTool.Stages.VehicleClientInfoStage.ViewModels
         /// </summary>
         public ICommand CertifyDranovexUnitCommand
         {
-            get { return new RelayCommand(param => VehicleClientInfoModel.CertifyDranovexUnit()); }
+            get { return new RelayCommand(param => VehicleClientInfoModel.CertifyMobileyUnit()); }
         }
 
         public ICommand DownloadPdfCommand
