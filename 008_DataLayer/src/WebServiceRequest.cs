@@ -251,6 +251,8 @@ namespace DataLayer
                 { DataRequest_e.ShieldSwUpgradeInit, new WebServiceRequestGet(DataRequest_e.ShieldSwUpgradeInit) },
                 { DataRequest_e.PostShieldAppReportUnitVersion, new WebServiceRequestPostJson(DataRequest_e.PostShieldAppReportUnitVersion) },
                 { DataRequest_e.PostShieldAppReportFullSystemVersion, new WebServiceRequestPostJson(DataRequest_e.PostShieldAppReportFullSystemVersion) },
+                { DataRequest_e.GetShieldProfileVersionFiles, new WebServiceRequestGet(DataRequest_e.GetShieldProfileVersionFiles) },
+                { DataRequest_e.GetShieldProfileSpecificFileContents, new WebServiceRequestGet(DataRequest_e.GetShieldProfileSpecificFileContents) },
                 { DataRequest_e.PostCloneAppReport, new WebServiceRequestPostJson(DataRequest_e.PostCloneAppReport) },
                 { DataRequest_e.PostWhCloneAppReport, new WebServiceRequestPostJson(DataRequest_e.PostWhCloneAppReport) },
                 { DataRequest_e.GetCloneProfile, new WebServiceRequestGet(DataRequest_e.GetCloneProfile) },
@@ -397,6 +399,10 @@ namespace DataLayer
                         return string.Format(_webServiceURL, _shieldToolService) + @"/api/AppReportShieldUnit";
                     case DataRequest_e.PostShieldAppReportFullSystemVersion:
                         return string.Format(_webServiceURL, _shieldToolService) + @"/api/AppReportShieldFullSystem";
+                    case DataRequest_e.GetShieldProfileVersionFiles:
+                        return string.Format(_webServiceURL, _shieldToolService) + @"/api/ShieldProfileUnit";
+                    case DataRequest_e.GetShieldProfileSpecificFileContents:
+                        return string.Format(_webServiceURL, _shieldToolService) + @"/api/ShieldProfileUnit/{0}/ProfileUnitFile/{1}";
 
                     case DataRequest_e.GetWarrantyInit:
                         return string.Format(_webServiceURL, _certToolService) + @"/api/regulations";

@@ -111,5 +111,14 @@ namespace SOLSANEX.SharedModels
         Rear_Right = 6,
         Rear_Left = 7,
         Right_Corner = 8,
+        // The camera setup positions of the fisheye calibration (profile metadata SetupPosition).
+        MainCamUpCenter,
+        MainCamUpFront25Meters,
+        Left40CmSide,
+        Right40CmSide,
+        Left50CmSide,
+        Left50CmSideAndHelper,
+        Right50CmSide,
+        Right50CmSideAndHelper,
     }
 }

@@ -88,6 +88,8 @@ namespace AlvoMex
         GetFisheyeWideProfileUnit,
         GetFisheyeWideProfileUnitFile,
         GetFisheyeWideProjectProfile,
+        GetShieldProfileVersionFiles,
+        GetShieldProfileSpecificFileContents,
         // DataLayer's names (WebServiceRequest's dictionary; LicensePlateTypes is its own)
         Login = Authorize, Models = GetVehicleManufacturerAndModelList, ModelsInfo = GetVehicleInfo, AppInit = GetVersionInfo,
         UserInfo = GetUserInfo, InstallationCenterInit = GetLookupTables, SnInfo = GetSerialNumberInfo,
@@ -118,6 +120,9 @@ namespace AlvoMex
         SendAppSystemValidationToolReport = PostSystemValidationShieldReport, SendAppCertToolReport = PostAppReport,
         GetShieldProfileSelection = GetWHCloneProfile, GetShieldProfileUnitActiveFileContents = GetWHCloneProfileUnits,
         GetShieldProfileUnitMetadataFileContents = GetWHCloneProfileUnitFile,
+        GetShieldProfiles = ShieldSwUpgradeInit, GetShieldFisheyeProfiles = GetFisheyeCloneProfileFEW,
+        GetShieldFisheyeProfileVersionFiles = GetFisheyeCloneProfileUnitsFEW,
+        GetShieldFisheyeProfileSpecificFileContents = GetFisheyeCloneProfileUnitFileFEW,
     };
 
     public enum LoginStatus_e

@@ -462,8 +462,9 @@ namespace Apps.SharedStages.FishEye.Calibration.Models
         }
 
         /// <summary>
-        /// The current directory is set to the Python folder so that python37.dll and the relative
-        /// "../Python" path resolve from there. The engine is initialised only once per process.
+        /// The current directory is set to the Python folder so that python37.dll (or the DLL the
+        /// environment variable PYTHON_DLL names) and the relative "../Python" path resolve from
+        /// there. The engine is initialised only once per process.
         /// BeginAllowThreads releases the GIL so that later Py.GIL calls can take it from any
         /// thread.
         /// </summary>
@@ -473,7 +474,7 @@ namespace Apps.SharedStages.FishEye.Calibration.Models
 
             if (Python.Runtime.Runtime.PythonDLL == null)
             {
-                Python.Runtime.Runtime.PythonDLL = "python37.dll";
+                Python.Runtime.Runtime.PythonDLL = Environment.GetEnvironmentVariable("PYTHON_DLL") ?? "python37.dll";
                 PythonEngine.Initialize();
                 PythonEngine.BeginAllowThreads();
             }

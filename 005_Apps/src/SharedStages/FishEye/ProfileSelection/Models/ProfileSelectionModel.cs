@@ -631,7 +631,7 @@ namespace Apps.SharedStages.FishEye.ProfileSelection.Models
             {
                 // The camera.conf file is taken from the unit's firmware.
                 VirtualFile cameraConfFile = null;
-                TAPI_result_e result2 = _ffsIo.ReadVirtualFile("camera.conf", ref cameraConfFile);
+                TAPI_result_e result2 = _ffsIo.ReadVirtualFile("camera.conf", out cameraConfFile);
                 if (result2 != TAPI_result_e.TAPI_SUCCESS)
                 {
                     Message(BaseModel.FindResource("ConnectFailed"), BaseModel.FindResource("Error"),
