@@ -18,8 +18,6 @@ namespace ClientApps.Tests
         [Fact]
         public void MEConfigsAreReadFromTheirJsonFile()
         {
-            MEConfigsFile.Write();
-
             var configs = IC_MEConfigs.Instance;
 
             Assert.Equal(2, configs.Servers.Count);
@@ -48,10 +46,12 @@ namespace ClientApps.Tests
     }
 
     /// <summary>
-    /// Lays down the MEConfigs.json that IC_MEConfigs reads once per process.
+    /// Lays down the MEConfigs.json that IC_MEConfigs reads once per process, when the test assembly
+    /// is loaded, before any test can reach IC_MEConfigs.Instance.
     /// </summary>
     public static class MEConfigsFile
     {
+        [System.Runtime.CompilerServices.ModuleInitializer]
         public static void Write()
         {
             var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Pelritec", "InstallationCenter");
@@ -59,5 +59,16 @@ namespace ClientApps.Tests
             File.WriteAllText(Path.Combine(folder, "MEConfigs.json"),
                 "{\"Servers\":[{\"Name\":\"Local\",\"URL\":\"http://127.0.0.1:1\",\"BO\":\"http://127.0.0.1:1\"},{\"Name\":\"Cloud\",\"URL\":\"u\",\"BO\":\"b\",\"Environment\":\"AWS\"}],\"Apns\":[\"internet.test\"],\"KeepReport\":true,\"AllowedPercentFromCenter\":0.05}");
         }
+    }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>
+    /// The attribute the compiler looks for to run a module initializer (net48 has none of its own).
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
     }
 }
