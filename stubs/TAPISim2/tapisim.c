@@ -299,8 +299,21 @@ int TAPI_LoadApplication(const char *file, const char *commandLine, TAPI_frame_t
 
 /* not reached from the tree */
 int TAPI_Restart(void) { return 0; }
-int TAPI_RemoveFile(const char *name, TAPI_progressEvent_t progress) { return 0; }
-int TAPI_RenameFile(const char *oldName, const char *newName, TAPI_progressEvent_t progress) { return 0; }
+
+int TAPI_RemoveFile(const char *name, TAPI_progressEvent_t progress) { return TAPI_EraseFile(name, progress); }
+
+int TAPI_RenameFile(const char *oldName, const char *newName, TAPI_progressEvent_t progress)
+{
+    UNIT();
+    char from[4096];
+    unsigned long long n;
+    char *data = load(native(from, at("ffs/", oldName)), &n);
+    if (!data) return 51;
+    int rc = save(at("ffs/", newName), data, n);
+    free(data);
+    return rc ? rc : remove(from) ? 30 : 0;
+}
+
 int TAPI_ReadFFS(TAPI_dirData_t **ffs, TAPI_progressEvent_t progress) { *ffs = NULL; return 0; }
 int TAPI_WriteFFS(TAPI_dirData_t *ffs, TAPI_progressEvent_t progress) { return 0; }
 int TAPI_OpenOnline(const char *settings, const char *commandLine, TAPI_frame_t **initialOutput, TAPI_frame_t *initialState, tapi_timeval *timeout) { *initialOutput = NULL; return 0; }

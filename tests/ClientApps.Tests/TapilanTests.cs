@@ -68,6 +68,20 @@ namespace ClientApps.Tests
         }
 
         [Fact]
+        public void FileIsRenamedThenRemoved()
+        {
+            string read = null;
+            UnitFixture.Write("ffs/etc/a.conf", "gain = 2\n");
+
+            Assert.Equal(TAPI_result_e.e_RESULT_OK, _unit.renameFile("etc/a.conf", "etc/new/b.conf"));
+            Assert.Equal(TAPI_result_e.e_RESULT_OK, _unit.ReadFile("etc/new/b.conf", ref read));
+            Assert.Equal("gain = 2\n", read);
+            Assert.Equal(TAPI_result_e.e_RESULT_NO_SUCH_FILE, _unit.ReadFile("etc/a.conf", ref read));
+            Assert.Equal(TAPI_result_e.e_RESULT_OK, _unit.removeFile("etc/new/b.conf"));
+            Assert.Equal(TAPI_result_e.e_RESULT_NO_SUCH_FILE, _unit.ReadFile("etc/new/b.conf", ref read));
+        }
+
+        [Fact]
         public void ReadingAMissingFileSaysSoAndLeavesTheReply()
         {
             string read = "before";
