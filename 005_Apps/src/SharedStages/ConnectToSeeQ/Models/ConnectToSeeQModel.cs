@@ -20,8 +20,8 @@ namespace Apps.SharedStages.ConnectToSeeQ.Models
     /// Connects to the unit and reads what the tool's later stages need of it: its serial number
     /// and versions (into SystemInfo and the report), its product and regulation from the
     /// back-end, the FFS map of its firmware and, when asked, the product's configuration files.
-    /// The peripherals are checked when asked. Success validates Next; a failure is shown and
-    /// leaves the stage to be retried.
+    /// The peripherals are checked when asked: a failed check is recorded and shown, but does not
+    /// hold Next. Success validates Next; a failure is shown and leaves the stage to be retried.
     /// </summary>
     public class ConnectToSeeQModel : BaseModel
     {
@@ -166,14 +166,16 @@ namespace Apps.SharedStages.ConnectToSeeQ.Models
                 Product_Files = alfHandler.VirtualFiles;
             }
 
-            return !_checkPeripherals || CheckPeripherals();
+            if (_checkPeripherals)
+                CheckPeripherals();
+            return true;
         }
 
         /// <summary>
         /// Modem (from the info file unless the feature "infoCfgFile" is denied, as the
         /// peripherals tool does), gyro and GPS, in turn; the first that fails is shown.
         /// </summary>
-        private bool CheckPeripherals()
+        private void CheckPeripherals()
         {
             Status = FindResource("CheckingPeripherals");
             var peripheral = new Peripheral(_stageReport.AppReport.AppReportModel.AppReport);
@@ -182,7 +184,6 @@ namespace Apps.SharedStages.ConnectToSeeQ.Models
                 && peripheral.ValidateGPS(out statusCodes);
             if (!valid)
                 Message(FindResource("PeripheralCheckFailed") + " (" + string.Join(", ", statusCodes) + ")", FindResource("Error"), MessageBoxButton.OK, MessageBoxImage.Error);
-            return valid;
         }
 
         private bool ServerRequestFailed()
