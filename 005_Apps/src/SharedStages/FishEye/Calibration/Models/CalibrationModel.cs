@@ -1154,7 +1154,7 @@ namespace Apps.SharedStages.FishEye.Calibration.Models
                 var readRes = MT_FfsIo.Instance.ReadFile("mnt/meio.cfg", ref meioString);
                 if(readRes == TAPILAN.Structs.TAPI_result_e.NO_ERROR)
                 {
-                    var config = new VirtualFile(meioString);
+                    var config = new VirtualFile("meio.cfg", meioString.TrimEnd().Split('\n'));
                     sensors = config.GetValue<string>("CAN2", "sensors", string.Empty);
                 }
                 else
