@@ -262,7 +262,7 @@ namespace AlertConfig.Stages.SetValues.Models
 
             // Strips braces, quotes, "0x" prefixes and spaces from the protocol list. For example,
             // {"0x710", "0x720"} becomes ["710", "720"].
-            List<string> protocols = pcwProtocol.Replace("{", "").Replace("}", "").Replace("\"", "").Replace("0x", "").Replace(" ", "").Split(',').ToList();
+            List<string> protocols = (pcwProtocol ?? "").Replace("{", "").Replace("}", "").Replace("\"", "").Replace("0x", "").Replace(" ", "").Split(',').ToList();
 
             CameraPosition = "<unknown>";
 
