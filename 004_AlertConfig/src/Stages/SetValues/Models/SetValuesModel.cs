@@ -606,7 +606,7 @@ namespace AlertConfig.Stages.SetValues.Models
                 if (warn == null && channelsInUnit.Any(chan => ValidAgainsWarningScheme(chan, signal[0])))
                 {
                     warn = new IHCOutputWarning { Channel = signal[0], Warning = signal[0], Signals = new[] { signal[0] } };
-                    var model = new IHCOutputWarningModel(double.Parse(signal[1]), double.Parse(signal[2]), double.Parse(signal[3]))
+                    var model = new IHCOutputWarningModel(double.Parse(signal[1], CultureInfo.InvariantCulture), double.Parse(signal[2], CultureInfo.InvariantCulture), double.Parse(signal[3], CultureInfo.InvariantCulture))
                     {
                         AvailableWarnings = new List<IHCOutputWarning> { warn },
                         SelectedWarning = warn,
@@ -622,7 +622,7 @@ namespace AlertConfig.Stages.SetValues.Models
                 // matches here, so it is not added a second time.
                 if (warn != null && !IHCOutput.Warnings.Any(x => x.SelectedWarning.Warning == warn.Warning))
                 {
-                    var model = new IHCOutputWarningModel(double.Parse(signal[1]), double.Parse(signal[2]), double.Parse(signal[3]))
+                    var model = new IHCOutputWarningModel(double.Parse(signal[1], CultureInfo.InvariantCulture), double.Parse(signal[2], CultureInfo.InvariantCulture), double.Parse(signal[3], CultureInfo.InvariantCulture))
                     {
                         AvailableWarnings = new List<IHCOutputWarning> { warn },
                         SelectedWarning = warn
