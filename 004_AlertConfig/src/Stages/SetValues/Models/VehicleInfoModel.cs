@@ -14,7 +14,7 @@ namespace AlertConfig.Stages.SetValues.Models
     {
         private AlfHandler _alfHandler;
         private ISASettings _isaSettings;
-        private List<VehicleTypeModel> _vehicleTypes;
+        private List<VehicleTypeModel> _vehicleTypes = new List<VehicleTypeModel>();
         private double _speedLimitSelected;
         private CountryModel _country;
         private bool _isaSupported;
@@ -342,11 +342,11 @@ namespace AlertConfig.Stages.SetValues.Models
 
             int? countryId = _alfHandler.GetValue<int?>("countryId");
             // Support here needs the ISA feature not denied, a stored country in the ISA list and
-            // an "EW8" device type.
-            ISASupported = (!_icData.FeaturesDenied.Contains("ISA")) && countryId != null && _isaSettings.Countries.Contains(countryId.Value) && _eyeWatchType == "EW8";
+            // a device type other than "EW3".
+            ISASupported = (!_icData.FeaturesDenied.Contains("ISA")) && countryId != null && _isaSettings.Countries.Contains(countryId.Value) && _eyeWatchType != "EW3";
 
             bool isaEnabled = _alfHandler.GetValue<bool>("ISA_enabled", false);
-            int suspendedSpeed = _alfHandler.GetValue<int>("ISA_suspendedSpeed", _offSpeedLimit);
+            int suspendedSpeed = _alfHandler.GetValue<int>("ISA_suspendedSpeed", -1);
 
             SpeedLimitSelected = GetValueInMph(suspendedSpeed);
             VehicleTypeSelected = _alfHandler.GetValue<string>("ISA_vehicleType");
