@@ -157,11 +157,11 @@ namespace AlertConfig.UserControls
             // Max is checked before Min, so if a Min exceeds its Max, the Min wins. Example:
             // HigherValueMax 8 with HigherValue 9 gives 8.
             if (slider.HigherValueMax != null && slider.HigherValue > (double)slider.HigherValueMax)
-                slider.HigherValue = (double)slider.HigherValueMax;
+                slider.HigherValue = Math.Max((double)slider.HigherValueMax, slider.HigherValueMin ?? (double)slider.HigherValueMax);
             if (slider.HigherValueMin != null && slider.HigherValue < (double)slider.HigherValueMin)
                 slider.HigherValue = (double)slider.HigherValueMin;
             if (slider.LowerValueMax != null && slider.LowerValue > (double)slider.LowerValueMax)
-                slider.LowerValue = (double)slider.LowerValueMax;
+                slider.LowerValue = Math.Max((double)slider.LowerValueMax, slider.LowerValueMin ?? (double)slider.LowerValueMax);
             if (slider.LowerValueMin != null && slider.LowerValue < (double)slider.LowerValueMin)
                 slider.LowerValue = (double)slider.LowerValueMin;
         }
