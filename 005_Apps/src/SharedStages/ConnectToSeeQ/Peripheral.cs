@@ -104,7 +104,7 @@ namespace Apps.SharedStages.ConnectToSeeQ
                         if (elapsed > _timeoutSec)
                         {
                             seeqAttach.Detach(false);
-                            if (_data.Count < files.Count)
+                            if (_data.Count(d => d.Value.Count > 0) < files.Count)
                                 statusCodes = new List<PeripheralStatusCode> { PeripheralStatusCode.LogTimeout };
                             else
                                 statusCodes = _statusCodes;
@@ -170,7 +170,7 @@ namespace Apps.SharedStages.ConnectToSeeQ
             };
 
             // Registry entries are added to the built-in table. A prefix that is already present
-            // makes Dictionary.Add throw ArgumentException.
+            // takes the APNs from the registry entry.
             GetApnsFromRegistry(providers);
 
             foreach (var provider in providers)
@@ -197,7 +197,7 @@ namespace Apps.SharedStages.ConnectToSeeQ
                         var data = apnData.Split(':');
                         if (data.Length == 2)
                         {
-                            providers.Add(data[0], data[1].Replace(" ", string.Empty).Split(',').ToList());
+                            providers[data[0]] = data[1].Replace(" ", string.Empty).Split(',').ToList();
                         }
                     }
                 }
@@ -550,14 +550,14 @@ namespace Apps.SharedStages.ConnectToSeeQ
 
         /// <summary>
         /// Returns the token after the name, up to the next space, e.g. 1.5 from "yaw 1.5 pitch". A
-        /// value at the end of a line has no space after it, so it returns Double.MinValue.
+        /// value at the end of a line runs to the end of the line.
         /// </summary>
         private Double GetValue(string line, string var)
         {
             try
             {
                 var str = line.Substring(line.IndexOf(var) + var.Length).TrimStart();
-                str = str.Substring(0, str.IndexOf(' '));
+                if (str.IndexOf(' ') > -1) str = str.Substring(0, str.IndexOf(' '));
                 return Convert.ToDouble(str, CultureInfo.InvariantCulture);
             }
             catch
