@@ -729,10 +729,14 @@ namespace Apps.SharedStages.FishEye.Calibration.Models
             // YawPosition is scaled by a quarter and shifted by 160 to get the pixel column. The
             // line is drawn only once the input it depends on is valid.
             if(((IsLeftOrRightCam && CameraDeltaValid) || (IsCornerLeftOrRightCam && DistanceToFrontOrEdgeValid) || IsCenterCam))
-                g.DrawLine(new Pen(new SolidBrush(Color.Blue), 0.5f), calibMetadataRef.YawPosition / 4 + 160, 0, calibMetadataRef.YawPosition / 4 + 160, image.Height);
+                using (var bluePen = new Pen(Color.Blue, 0.5f))
+                    g.DrawLine(bluePen, calibMetadataRef.YawPosition / 4 + 160, 0, calibMetadataRef.YawPosition / 4 + 160, image.Height);
             
-            g.DrawLine(new Pen(new SolidBrush(Color.Orange), 0.5f), image.Width / 2, 0, image.Width / 2, image.Height);
-            g.DrawLine(new Pen(new SolidBrush(Color.Orange), 1.5f), 0, image.Height / 2, image.Width, image.Height / 2);
+            using (var orangePen = new Pen(Color.Orange, 0.5f))
+                g.DrawLine(orangePen, image.Width / 2, 0, image.Width / 2, image.Height);
+            using (var orangeThickPen = new Pen(Color.Orange, 1.5f))
+                g.DrawLine(orangeThickPen, 0, image.Height / 2, image.Width, image.Height / 2);
+            g.Dispose();
 
             _lastImageGrid = image;
             // GetImage runs on the capture thread, so the bound Image has to be set through the UI
@@ -859,7 +863,11 @@ namespace Apps.SharedStages.FishEye.Calibration.Models
                 var img = _lastImage.Clone(new Rectangle(0, 0, _lastImage.Width, _lastImage.Height), _lastImage.PixelFormat);
                 byte[] img_arr = ImageToByte(img);
 
-                byte[] rectifiedBytes = _useMecaliblib.getRectified(img_arr);
+                byte[] rectifiedBytes;
+                using (Py.GIL())
+                {
+                    rectifiedBytes = _useMecaliblib.getRectified(img_arr);
+                }
                 MemoryStream ms = new MemoryStream(rectifiedBytes);
                 _rectifiedImage = new Bitmap(ms);
 
@@ -897,7 +905,11 @@ namespace Apps.SharedStages.FishEye.Calibration.Models
                 var img = _lastImage.Clone(new Rectangle(0, 0, _lastImage.Width, _lastImage.Height), _lastImage.PixelFormat);
                 byte[] img_arr = ImageToByte(img);
 
-                byte[] rectifiedBytes = _useMecaliblib.getRectified(img_arr);
+                byte[] rectifiedBytes;
+                using (Py.GIL())
+                {
+                    rectifiedBytes = _useMecaliblib.getRectified(img_arr);
+                }
                 MemoryStream ms = new MemoryStream(rectifiedBytes);
                 _rectifiedImage = new Bitmap(ms);
 
@@ -1188,11 +1200,12 @@ namespace Apps.SharedStages.FishEye.Calibration.Models
                 if (_profileSelectionModel.SplitDisplayEnabled)
                 {
                     // Pedestrian edges are half the overlap-adjusted width, shifted by the centre
-                    // offset (DistanceToCenter divided by 100). Example: width 2.5, factor 1,
+                    // offset (DistanceToCenter in centimetres, divided by 100). Example: width 2.5, factor 1,
                     // offset 0.2 and centre "10" give left 1.35 − 0.1 = 1.25 and right −(1.35 +
                     // 0.1) = −1.45.
-                    var left_e_ped = ((_vehicleWidthValue * _generalSettings.OverlapFactor + _generalSettings.OverlapOffset) / 2) - (Convert.ToDouble(DistanceToCenter) / 100);
-                    var right_ped = -1.0 * ((_vehicleWidthValue * _generalSettings.OverlapFactor + _generalSettings.OverlapOffset) / 2 + Convert.ToDouble(DistanceToCenter) / 100);
+                    var centerOffset = GetInCentimeters(Convert.ToDouble(DistanceToCenter)) / 100;
+                    var left_e_ped = ((_vehicleWidthValue * _generalSettings.OverlapFactor + _generalSettings.OverlapOffset) / 2) - centerOffset;
+                    var right_ped = -1.0 * ((_vehicleWidthValue * _generalSettings.OverlapFactor + _generalSettings.OverlapOffset) / 2 + centerOffset);
 
                     protocolDict.Remove("\"AfterMarket\"");
 
