@@ -305,7 +305,7 @@ namespace Apps.SharedStages.FishEye.ProfileSelection.Models
                     _splitDisplayConfigured = false;
                     _rearLeftSelected = false;
                     _rearRightSelected = false;
-                    SplitDisplayEnabled = false;
+                    _splitDisplayEnabled = false;
 
                     OnPropertyChanged("DisplayRearSelection");
                     OnPropertyChanged("RearLeftExist");
