@@ -231,9 +231,9 @@ namespace Apps.UserControls
                     toggleButton.Foreground = UnselectedFontColor;
                     toggleButton.Background = UnselectedColorBackground;
                     toggleButton.Opacity = 1;
-                    // Handlers are added again without a check, so enabling an option that is
-                    // already enabled makes it handle Checked more than once and raise
-                    // OptionSelected repeatedly per click.
+                    // Any handler already attached is removed first, so each button handles
+                    // Checked only once and raises OptionSelected once per click.
+                    toggleButton.Checked -= OptionButtonChecked;
                     toggleButton.Checked += OptionButtonChecked;
                 } //Disable all other options
                 else
@@ -289,6 +289,7 @@ namespace Apps.UserControls
                        toggleButton.Foreground = UnselectedFontColor;
                        toggleButton.Background = UnselectedColorBackground;
                        toggleButton.Opacity = 1;
+                       toggleButton.Checked -= OptionButtonChecked;
                        toggleButton.Checked += OptionButtonChecked;
                    }
 
@@ -305,6 +306,7 @@ namespace Apps.UserControls
         public void RemoveAllOptions()
         {
             _optionList.Clear();
+            panel.Children.Clear();
             this.UpdateLayout();
         }
         public void DisableOption(string Option)
