@@ -14,7 +14,7 @@ namespace DbcParserLib
         private static readonly Regex MessageLine = new Regex(@"^BO_\s+(\d+)\s+\w+\s*:");
 
         // SG_ <name> [<multiplexer>] : <start bit>|<length>@<byte order><sign> (<factor>,<offset>) [<min>|<max>] "<unit>" <receivers>
-        private static readonly Regex SignalLine = new Regex(@"^SG_\s+(\w+)[^:]*:\s*(\d+)\|(\d+)@[01][+-]\s*\(([^,]+),([^)]+)\)");
+        private static readonly Regex SignalLine = new Regex(@"^SG_\s+(\w+)[^:]*:\s*(\d+)\|(\d+)@([01])([+-])\s*\(([^,]+),([^)]+)\)");
 
         public static Dbc Parse(string dbcText)
         {
@@ -39,8 +39,10 @@ namespace DbcParserLib
                         Name = match.Groups[1].Value,
                         StartBit = ushort.Parse(match.Groups[2].Value, CultureInfo.InvariantCulture),
                         Length = ushort.Parse(match.Groups[3].Value, CultureInfo.InvariantCulture),
-                        Factor = double.Parse(match.Groups[4].Value.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture),
-                        Offset = double.Parse(match.Groups[5].Value.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture)
+                        ByteOrder = (byte)(match.Groups[4].Value == "1" ? 1 : 0),
+                        IsSigned = (byte)(match.Groups[5].Value == "-" ? 1 : 0),
+                        Factor = double.Parse(match.Groups[6].Value.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture),
+                        Offset = double.Parse(match.Groups[7].Value.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture)
                     });
                 }
                 else if (line.Length > 0)

@@ -128,23 +128,47 @@ namespace CanMessageParserLib
             int bitLength = signal.Length;
 
             ulong rawValue = 0;
-            // Bits are gathered upward from StartBit, bit 0 of each byte first; e.g. StartBit 12,
-            // Length 8 takes bits 4-7 of byte 1 then 0-3 of byte 2.
-            for (int i = 0; i < bitLength; i++)
+            if (signal.ByteOrder == 0)
             {
-                // The modulo wraps reads past the end of Data back to its start instead of
-                // throwing.
-                int byteIndex = (startByte + ((startBit + i) / 8)) % data.Length;
-                int bitIndex = (startBit + i) % 8;
-
-                if ((data[byteIndex] & (1 << bitIndex)) != 0)
+                // Motorola order: StartBit is the most significant bit; bits run downward within a
+                // byte and continue at bit 7 of the next byte.
+                int pos = signal.StartBit;
+                for (int i = 0; i < bitLength; i++)
                 {
-                    rawValue |= 1UL << i;
+                    int byteIndex = (pos / 8) % data.Length;
+                    rawValue <<= 1;
+                    if ((data[byteIndex] & (1 << (pos % 8))) != 0)
+                    {
+                        rawValue |= 1UL;
+                    }
+                    pos = (pos % 8 == 0) ? pos + 15 : pos - 1;
+                }
+            }
+            else
+            {
+                // For Intel order, bits are gathered upward from StartBit, bit 0 of each byte first;
+                // e.g. StartBit 12, Length 8 takes bits 4-7 of byte 1 then 0-3 of byte 2.
+                for (int i = 0; i < bitLength; i++)
+                {
+                    // The modulo wraps reads past the end of Data back to its start instead of
+                    // throwing.
+                    int byteIndex = (startByte + ((startBit + i) / 8)) % data.Length;
+                    int bitIndex = (startBit + i) % 8;
+
+                    if ((data[byteIndex] & (1 << bitIndex)) != 0)
+                    {
+                        rawValue |= 1UL << i;
+                    }
                 }
             }
 
             // Physical value = raw * Factor + Offset; raw 100, factor 0.5, offset -40 gives 10.
-            double value = rawValue * signal.Factor + signal.Offset;
+            double raw = rawValue;
+            if (signal.IsSigned == 1 && bitLength > 0 && ((rawValue >> (bitLength - 1)) & 1UL) == 1UL)
+            {
+                raw = bitLength < 64 ? unchecked((long)(rawValue | (~0UL << bitLength))) : unchecked((long)rawValue);
+            }
+            double value = raw * signal.Factor + signal.Offset;
 
             return value;
         }
