@@ -31,7 +31,7 @@ namespace DataLayer
             string rootPublicKey = Convert.ToBase64String(rootCertificate.PublicKey.EncodedKeyValue.RawData);
 
 
-            bool ok = signedCertificate.Verify();
+            bool ok = signedCertificate.Verify() && Array.IndexOf(_publicKeys, rootPublicKey) >= 0;
 
 
             return ok;
