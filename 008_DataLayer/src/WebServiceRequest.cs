@@ -131,6 +131,9 @@ namespace DataLayer
         {
             bool isLoginStillValid = true;
 
+            if (string.IsNullOrEmpty(WebServiceConnector.AccessToken))
+                return false;
+
             JwtSecurityTokenHandler handler = new JwtSecurityTokenHandler();
             string exp = handler.ReadJwtToken(WebServiceConnector.AccessToken).Claims.Where(x => x.Type == "exp").FirstOrDefault().Value;
 
