@@ -35,22 +35,24 @@ namespace DataLayer
 
             try
             {
-                WebResponse response = request.GetResponse();      
-                StreamReader streamReader = new StreamReader(response.GetResponseStream());
-                string reply1 = streamReader.ReadToEnd();
-                // A 200 reply whose body is not JSON still returns OK, with reply set to null.
-                try
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader streamReader = new StreamReader(response.GetResponseStream()))
                 {
-                    reply = JToken.Parse(reply1);
-                }
-                catch (Exception e)
-                {
-                    reply = null;
-                }
-                if (((HttpWebResponse)response).StatusCode == HttpStatusCode.OK)
-                    return RequestStatus_e.OK;
+                    string reply1 = streamReader.ReadToEnd();
+                    // A 200 reply whose body is not JSON still returns OK, with reply set to null.
+                    try
+                    {
+                        reply = JToken.Parse(reply1);
+                    }
+                    catch (Exception e)
+                    {
+                        reply = null;
+                    }
+                    if (((HttpWebResponse)response).StatusCode == HttpStatusCode.OK)
+                        return RequestStatus_e.OK;
 
-                return RequestStatus_e.Error;
+                    return RequestStatus_e.Error;
+                }
             }
             catch (WebException we)
             {
@@ -110,19 +112,20 @@ namespace DataLayer
 
             try
             {
-                WebResponse response = request.GetResponse();
-
-                // The body is copied whole into memory before the status is checked, so reply is
-                // set even when the status is not OK.
-                MemoryStream ms = new MemoryStream();
-                response.GetResponseStream().CopyTo(ms);
-                reply = ms.ToArray();
+                using (WebResponse response = request.GetResponse())
+                {
+                    // The body is copied whole into memory before the status is checked, so reply is
+                    // set even when the status is not OK.
+                    MemoryStream ms = new MemoryStream();
+                    response.GetResponseStream().CopyTo(ms);
+                    reply = ms.ToArray();
                
-                StreamReader streamReader = new StreamReader(response.GetResponseStream());
-                if (((HttpWebResponse)response).StatusCode == HttpStatusCode.OK)
-                    return RequestStatus_e.OK;
+                    StreamReader streamReader = new StreamReader(response.GetResponseStream());
+                    if (((HttpWebResponse)response).StatusCode == HttpStatusCode.OK)
+                        return RequestStatus_e.OK;
 
-                return RequestStatus_e.Error;
+                    return RequestStatus_e.Error;
+                }
             }
             catch (WebException we)
             {
