@@ -44,13 +44,14 @@ namespace DataLayer
                 // still matches the body sent.
                 request.ContentLength = data.Length;
                
-                var stream = request.GetRequestStream();
-                stream.Write(data, 0, data.Length);
+                using (var stream = request.GetRequestStream())
+                    stream.Write(data, 0, data.Length);
 
                 WebResponse response = request.GetResponse();
                
                 StreamReader streamReader = new StreamReader(response.GetResponseStream());
                 string reply1 = streamReader.ReadToEnd();
+                streamReader.Close();
                 try
                 {
                     reply = JToken.Parse(reply1);
@@ -83,6 +84,7 @@ namespace DataLayer
                 {
                     StreamReader streamReader = new StreamReader(we.Response.GetResponseStream());
                     string reply1 = streamReader.ReadToEnd();
+                    streamReader.Close();
 
                     //Try parsing as Json
                     try
