@@ -69,26 +69,28 @@ namespace DataLayer
                 request.ContentType = StringEnum.GetStringValue(ContentType);
                 
 
-                Stream dataStream = request.GetRequestStream();
-                dataStream.Write(byteArray, 0, byteArray.Length);
-
-                WebResponse response = request.GetResponse();
-
-
-                StreamReader streamReader = new StreamReader(response.GetResponseStream());
-                string reply1 = streamReader.ReadToEnd();
-                try
+                using (Stream dataStream = request.GetRequestStream())
                 {
-                    reply = JToken.Parse(reply1);
+                    dataStream.Write(byteArray, 0, byteArray.Length);
                 }
-                catch (Exception e)
-                {
-                    reply = null;
-                }
-                if (((HttpWebResponse)response).StatusCode == HttpStatusCode.OK)
-                    return RequestStatus_e.OK;
 
-                return RequestStatus_e.Error;
+                using (WebResponse response = request.GetResponse())
+                {
+                    StreamReader streamReader = new StreamReader(response.GetResponseStream());
+                    string reply1 = streamReader.ReadToEnd();
+                    try
+                    {
+                        reply = JToken.Parse(reply1);
+                    }
+                    catch (Exception e)
+                    {
+                        reply = null;
+                    }
+                    if (((HttpWebResponse)response).StatusCode == HttpStatusCode.OK)
+                        return RequestStatus_e.OK;
+
+                    return RequestStatus_e.Error;
+                }
             }
             catch (WebException we)
             {
@@ -108,12 +110,15 @@ namespace DataLayer
                 // otherwise Error with reply null.
                 try
                 {
-                    StreamReader streamReader = new StreamReader(we.Response.GetResponseStream());
-                    string reply1 = streamReader.ReadToEnd();
+                    using (WebResponse errorResponse = we.Response)
+                    {
+                        StreamReader streamReader = new StreamReader(errorResponse.GetResponseStream());
+                        string reply1 = streamReader.ReadToEnd();
 
-                    reply = JToken.Parse(reply1);
+                        reply = JToken.Parse(reply1);
 
-                    return RequestStatus_e.BadRequest;
+                        return RequestStatus_e.BadRequest;
+                    }
                 }
                 catch (Exception e)
                 {
