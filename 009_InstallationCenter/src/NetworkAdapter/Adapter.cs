@@ -153,8 +153,8 @@ namespace InstallationCenter.NetworkAdapter
                     string value = prop.Value;
                     // Min and max come from the numeric range when the driver gives one, or else
                     // from the first and last of the valid display values.
-                    string minVal = psObj.Members["NumericParameterMinValue"].Value != null ? (string)psObj.Members["NumericParameterMinValue"].Value : psObj.Members["ValidDisplayValues"].Value != null ? ((string[])psObj.Members["ValidDisplayValues"].Value).FirstOrDefault() : null;
-                    string maxVal = psObj.Members["NumericParameterMaxValue"].Value != null ? (string)psObj.Members["NumericParameterMaxValue"].Value : psObj.Members["ValidDisplayValues"].Value != null ? ((string[])psObj.Members["ValidDisplayValues"].Value).LastOrDefault() : null;
+                    string minVal = psObj.Members["NumericParameterMinValue"].Value != null ? psObj.Members["NumericParameterMinValue"].Value.ToString() : psObj.Members["ValidDisplayValues"].Value != null ? ((string[])psObj.Members["ValidDisplayValues"].Value).FirstOrDefault() : null;
+                    string maxVal = psObj.Members["NumericParameterMaxValue"].Value != null ? psObj.Members["NumericParameterMaxValue"].Value.ToString() : psObj.Members["ValidDisplayValues"].Value != null ? ((string[])psObj.Members["ValidDisplayValues"].Value).LastOrDefault() : null;
                     // A "min" or "max" entry without a known range is skipped for this property
                     // only; the rest still go through.
                     if ((minVal == null || maxVal == null) && (value == "max" || value == "min"))
