@@ -286,8 +286,12 @@ namespace InstallationCenter.UserControls
             InstallationCenterData.FromTool = fromTool;
             string appPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, app, app + ".exe");
 
-            // A missing exe throws FileNotFoundException here, outside the try block, so it
-            // reaches the caller.
+            // A missing exe is reported with a message box and nothing opens.
+            if (!File.Exists(appPath))
+            {
+                MessageBox.Show("Tool file not found", "Open Tool", MessageBoxButton.OK, MessageBoxImage.Hand);
+                return;
+            }
             FileVersionInfo fv = FileVersionInfo.GetVersionInfo(appPath);
             // The file's ProductName must equal the folder and exe name exactly.
             if (app != fv.ProductName)
