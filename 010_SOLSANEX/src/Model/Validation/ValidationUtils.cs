@@ -7,7 +7,7 @@ namespace SOLSANEX.Model.Validation
     public static class ValidationUtils
     {
         static Regex _notExistTagsRegex = new Regex(@"^(?!.*<[^>]+>).*");
-        static Regex _notExistCsvInjectionRegex = new Regex(@"^((?![\t\r+=@-]).*)*$");
+        static Regex _notExistCsvInjectionRegex = new Regex(@"^((?![\t\r+=@-]).*)*$", RegexOptions.Singleline);
         static List<string> _blackListJS = new List<string>()
         {
             "iframe", "javascript", "script",
