@@ -54,9 +54,9 @@ namespace SOLSANEX.SharedModels
         {
             get
             {
-                // Gives lowercase Guid text, and an unset id gives the all-zero Guid string
-                // instead of null.
-                return CompanyId.ToString().ToLower();
+                // Gives lowercase Guid text, and an unset id gives null
+                // so Required on this string rejects it.
+                return CompanyId == Guid.Empty ? null : CompanyId.ToString().ToLower();
             }
             set
             {
