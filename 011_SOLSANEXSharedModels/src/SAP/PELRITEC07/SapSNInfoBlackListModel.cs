@@ -22,9 +22,9 @@ namespace SOLSANEX.SharedModels.SAP.PELRITEC07
             }
             set
             {
-                // Only the base date is stored, so reading the value and then writing it back adds
-                // DocTime a second time.
-                privateDocDate = value;
+                // DocTime is taken off again, so reading the value and then writing it back does
+                // not add DocTime a second time.
+                privateDocDate = value.AddMilliseconds(-DocTime);
             }
         }
         public int DocTime { get; set; }
