@@ -15,10 +15,10 @@ namespace SOLSANEX.SharedModels
         public Guid? SystemStatusLogId { get; set; }
 
         /// <summary>
-        /// Capped at 16 here, while log models accept up to 20 characters.
+        /// Capped at 20 characters, the same length log models accept.
         /// </summary>
         [AlphaNumericRegx]
-        [MaxLength(16)]
+        [MaxLength(20)]
         public string SerialNumber { get; set; }
 
         [PlainText]
