@@ -258,10 +258,10 @@ namespace SOLSANEX.SharedModels.ValidationAttributes
     {
         private static Regex _notExistTagsRegex = new Regex(@"^(?!.*<[^>]+>).*");
         /// <summary>
-        /// Fails when any character matches the excluded set, tab, CR, +, =, @ or -, and "." cannot
-        /// cross a newline. So "a-b" counts as injection here, not only a leading "-".
+        /// Fails when the text starts with tab, CR, +, =, @ or -, or has a line break before its
+        /// last character, since "." cannot cross a newline.
         /// </summary>
-        private static Regex _notExistCsvInjectionRegex = new Regex(@"^((?![\t\r+=@-]).*)*$");
+        private static Regex _notExistCsvInjectionRegex = new Regex(@"^(?![\t\r+=@-]).*$");
         private static List<string> _blackListJS = new List<string>()
         {
             "javascript", "<script>", "</script>", "&lt;script&gt;", "&lt;/script&gt;"
