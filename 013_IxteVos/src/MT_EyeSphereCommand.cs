@@ -117,6 +117,7 @@ namespace IxteVos
                         {
                             TapilanWrapper.CoreDump();
                             message = message + "system in core dump , .dmp  file in " + CoreCatcher.CorePath;
+                            result = TAPI_result_e.CoreDumpException;
                             this._switched = true;
                         }
                     }
@@ -136,8 +137,8 @@ namespace IxteVos
                 }
                 else
                 {
-                    // result is always OK on this path, so Detach runs here even after a core dump
-                    // was found during the wait.
+                    // result holds CoreDumpException if a core dump was found during the wait, and
+                    // then Detach is skipped.
                     if (result != TAPI_result_e.CoreDumpException)
                     {
                         result = TapilanWrapper.Detach();
@@ -153,12 +154,15 @@ namespace IxteVos
 
                     // This overwrites the Detach result. A Detach error only appears in message,
                     // while the ps check decides the final result.
-                    result = this.ps(ref ps);
+                    if (result != TAPI_result_e.CoreDumpException)
+                    {
+                        result = this.ps(ref ps);
 
-                    // The switch counts as successful only if the running application reported by
-                    // ps matches the requested name exactly.
-                    if (ps != command)
-                        result = TAPI_result_e.SwitchApplicationExceptions;
+                        // The switch counts as successful only if the running application reported by
+                        // ps matches the requested name exactly.
+                        if (ps != command)
+                            result = TAPI_result_e.SwitchApplicationExceptions;
+                    }
                 }
 
 
