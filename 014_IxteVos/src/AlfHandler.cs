@@ -118,7 +118,7 @@ public class AlfHandler
     {
         foreach (var content in alfContents)
         {
-            var lines = content.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
+            var lines = content.Split(new char[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
             foreach (var line in lines)
             {
                 var alfValue = line.Split(new char[] { '=' });
