@@ -18,6 +18,7 @@ public class BinaryFile : RegularFile
     public BinaryFile(string fileName)
         : base(fileName)
     {
+        this.Data = new byte[0];
     }
 
     /// <summary>
