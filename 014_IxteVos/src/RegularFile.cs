@@ -12,7 +12,7 @@ namespace IxteVos
     {
         public RegularFile(string fileName)
         {
-            FileName = fileName;
+            FullFileName = fileName;
         }
        
         public RegularFile(string fullFileName, string fileContent)
