@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text.RegularExpressions;
 
 namespace IxteVos
@@ -231,7 +232,9 @@ namespace IxteVos
         public string GetListAsRegularContent(List<SectionFields> list, string _seperator)
         {
             string newContent = "";
-            foreach (var section in list)
+            // The unnamed section has no header, so it is written first, where its fields are read
+            // back into it.
+            foreach (var section in list.OrderBy(x => x.Section != ""))
             {
                 newContent += (section.Section != "") ? ((newContent != "") ? "\n" : "") + "[" + section.Section + "]\n" : "";
                 foreach (var field in section.Fields)
