@@ -87,9 +87,9 @@ namespace IxteVos
                 // The signals file is appended after the image files so that one session delivers
                 // both. The list is copied so the caller's list is not modified.
                 List<string> temp = new List<string>(imageFilesName) { _signalsFileName};
-                // Only GetImage is registered here, so the signals file is requested but the
-                // signals callback stored above is not called by this session.
-                ans = TapilanWrapper.Attach("AWS2", GetImage, temp, null);
+                // getImageAndSignals is registered here, so both callbacks stored above are
+                // called by this session.
+                ans = TapilanWrapper.Attach("AWS2", getImageAndSignals, temp, null);
             }
 
             return ans;
