@@ -204,6 +204,10 @@ namespace IxteVo.PeripheralTest
             {
                 ReceivedFiles.RemoveAt(0);
             }
+            else if ((DateTime.Now - PeripheralTest.StartTime).TotalMilliseconds > 10000d)
+            {
+                result = TestResult_e.Test_Failed_Timeout;
+            }
             return result;
         }
 
