@@ -43,6 +43,7 @@ namespace IxteVo.PeripheralTest
                 return result;
             }
 
+            SamplesCount = 0;
             foreach (IStreamingFile sf in ReceivedFiles)
             {
                 if (FilesName.Contains(sf.Name))
@@ -94,8 +95,8 @@ namespace IxteVo.PeripheralTest
                             break;
                         }
 
-                        // SamplesCount is never reset, so samples keep adding up across calls to
-                        // Test.
+                        // SamplesCount is reset on each call to Test, so samples are counted once
+                        // per call.
                         SamplesCount++;
                         if (SamplesCount >= SamplesRequired)
                         {
@@ -107,7 +108,9 @@ namespace IxteVo.PeripheralTest
 
                     }
 
-                    if (result == TestResult_e.Test_Success)
+                    if (result == TestResult_e.Test_Success
+                        || result == TestResult_e.Test_Failed_Gyro_Out_Of_Bounderies
+                        || result == TestResult_e.Test_Failed_Gyro_ReportError)
                         break;
                 }
             }
