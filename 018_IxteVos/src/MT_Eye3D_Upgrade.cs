@@ -257,7 +257,7 @@ namespace IxteVos
                 // TAPI_ERROR_STARTING_MEST.
                 if (needReset)
                 {
-                    rv = mtCon.Reconnect();
+                    rv = mtCon.Reconnect(expected);
 
                     if (rv == TAPI_result_e.TAPI_OK) rv = mtCon.GetStatus(out status);
                 }
