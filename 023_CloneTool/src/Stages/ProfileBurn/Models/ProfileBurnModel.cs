@@ -37,6 +37,7 @@ namespace CloneTool.Stages.ProfileBurn.Models
         private List<RegularFile> _regularFiles;
         private bool _showMetaFilesLoading = false;
         private bool _loaded = false;
+        private readonly System.Threading.SemaphoreSlim _profileLock = new System.Threading.SemaphoreSlim(1, 1);
         //#endregion
 
         //#region properties
@@ -91,7 +92,7 @@ namespace CloneTool.Stages.ProfileBurn.Models
             // The selection lists are loaded once per model; later calls do nothing.
             if (_loaded)
                 return;
-            Profile.LoadData();
+            Profile?.LoadData();
             _loaded = true;
         }
 
@@ -118,17 +119,25 @@ namespace CloneTool.Stages.ProfileBurn.Models
                 {
                     // Runs on a pool thread; the property setters raised here must be safe to call
                     // off the UI thread.
-                    await Task.Run(() =>
+                    await _profileLock.WaitAsync();
+                    try
                     {
-                        _stageReport.AppReport.VehicleInfoId = Profile.ProfileSelected.VehicleProfileTemplate.VehicleInfoId;
-                        bool canBurn = GetProfileFiles(Profile.ProfileSelected);
-                        // Forces a false-then-true transition when a second valid profile replaces
-                        // a first, so listeners see a CanBurn change even though the value ends up
-                        // the same.
-                        if (canBurn && CanBurn)
-                            CanBurn = false;
-                        CanBurn = canBurn;
-                    });
+                        await Task.Run(() =>
+                        {
+                            _stageReport.AppReport.VehicleInfoId = Profile.ProfileSelected.VehicleProfileTemplate.VehicleInfoId;
+                            bool canBurn = GetProfileFiles(Profile.ProfileSelected);
+                            // Forces a false-then-true transition when a second valid profile replaces
+                            // a first, so listeners see a CanBurn change even though the value ends up
+                            // the same.
+                            if (canBurn && CanBurn)
+                                CanBurn = false;
+                            CanBurn = canBurn;
+                        });
+                    }
+                    finally
+                    {
+                        _profileLock.Release();
+                    }
                 }
                 else
                 {
@@ -226,9 +235,13 @@ namespace CloneTool.Stages.ProfileBurn.Models
             JToken retContent;
             RequestStatus_e ret;
             ret = wsRequest.GetReply(out retContent);
-            // A failed reply leaves this null, and both GetMetaFiles and the loop below then
-            // dereference it.
+            // A failed reply leaves this null, and the profile is then refused.
             ShieldProfileUnitModel retProfileUnit = (ret == RequestStatus_e.OK) ? retContent.ToObject<ShieldProfileUnitModel>() : null;
+            if (retProfileUnit == null)
+            {
+                Message(ret.ToString(), "", MessageBoxButton.OK, MessageBoxImage.None, MessageBoxResult.None);
+                return false;
+            }
             GetMetaFiles(retProfileUnit, profile);
             #region Get ALF and Files
             List<string> alfs = new List<string>();
