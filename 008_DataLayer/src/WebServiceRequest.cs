@@ -172,16 +172,19 @@ namespace DataLayer
                 request.Method = Method.ToString();
                 request.ContentType = StringEnum.GetStringValue(ContentType);
                 request.ContentLength = data.Length;
-                request.GetRequestStream().Write(data, 0, data.Length);
+                using (var stream = request.GetRequestStream())
+                    stream.Write(data, 0, data.Length);
 
-                WebResponse response = request.GetResponse();
-                MemoryStream ms = new MemoryStream();
-                response.GetResponseStream().CopyTo(ms);
-                reply = ms.ToArray();
-                if (((HttpWebResponse)response).StatusCode == HttpStatusCode.OK)
-                    return RequestStatus_e.OK;
+                using (WebResponse response = request.GetResponse())
+                {
+                    MemoryStream ms = new MemoryStream();
+                    response.GetResponseStream().CopyTo(ms);
+                    reply = ms.ToArray();
+                    if (((HttpWebResponse)response).StatusCode == HttpStatusCode.OK)
+                        return RequestStatus_e.OK;
 
-                return RequestStatus_e.Error;
+                    return RequestStatus_e.Error;
+                }
             }
             catch (WebException we)
             {
@@ -201,6 +204,7 @@ namespace DataLayer
                 {
                     StreamReader streamReader = new StreamReader(we.Response.GetResponseStream());
                     reply = System.Text.Encoding.UTF8.GetBytes(streamReader.ReadToEnd());
+                    streamReader.Close();
                     return RequestStatus_e.BadRequest;
                 }
                 catch (Exception)
