@@ -123,15 +123,14 @@ namespace IxteVo.PeripheralTest
 
         /// <summary>
         /// The value is the text after the name, up to the next space. For "yaw 0.003 pitch", the
-        /// result is 0.003. A value at the end of the line, with no space after it, throws and
-        /// returns Double.MinValue.
+        /// result is 0.003. A value at the end of the line runs to the end of the line.
         /// </summary>
         double getValue(string line, string var)
         {
             try
             {
                 string tmp = line.Substring(line.IndexOf(var) + var.Length).TrimStart();
-                tmp = tmp.Substring(0, tmp.IndexOf(' '));
+                if (tmp.IndexOf(' ') > -1) tmp = tmp.Substring(0, tmp.IndexOf(' '));
                 return Convert.ToDouble(tmp);
             }
             catch
