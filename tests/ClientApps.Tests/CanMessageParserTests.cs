@@ -14,7 +14,8 @@ namespace ClientApps.Tests
             "BO_ 256 Body: 8 ECU\r\n" +
             " SG_ Speed : 0|8@1+ (0.5,-40) [0|87.5] \"km/h\" Vector__XXX\r\n" +
             " SG_ Door : 12|8@1+ (1,0) [0|255] \"\" Vector__XXX\r\n" +
-            " SG_ Temp : 24|4@1+ (2,1) [1|31] \"C\" Vector__XXX\r\n\r\n" +
+            " SG_ Temp : 24|4@1+ (2,1) [1|31] \"C\" Vector__XXX\r\n" +
+            " SG_ Pitch : 39|16@0- (1,0) [-32768|32767] \"\" Vector__XXX\r\n\r\n" +
             "CM_ SG_ 256 Speed \"vehicle speed\";\r\n";
 
         [Theory]
@@ -26,11 +27,11 @@ namespace ClientApps.Tests
             var parser = new CanMessageParser(new List<string> { Dbc });
             parser.LoadMapping("{\"Body\":{\"dbc_id_s\":\"100\",\"aliases_ids_s\":[\"7A0\",\"7A1\"]}}");
 
-            var result = parser.ParseCanMessage(new CAN_Message(id, new byte[] { 100, 0x34, 0x12, 0x5A, 0, 0, 0, 0 }));
+            var result = parser.ParseCanMessage(new CAN_Message(id, new byte[] { 100, 0x34, 0x12, 0x5A, 0xFF, 0x38, 0, 0 }));
 
             Assert.Equal(parsed, result.Succeed);
             Assert.Equal(id, result.MessageId);
-            var expected = parsed ? new Dictionary<string, double> { ["Speed"] = 10, ["Door"] = 0x23, ["Temp"] = 21 } : new Dictionary<string, double>();
+            var expected = parsed ? new Dictionary<string, double> { ["Speed"] = 10, ["Door"] = 0x23, ["Temp"] = 21, ["Pitch"] = -200 } : new Dictionary<string, double>();
             Assert.Equal(expected, result.KeyValuePairs);
         }
 

@@ -138,6 +138,8 @@ namespace ClientApps.Tests
             var exported = Assert.Single(alf.VirtualFiles);
             Assert.Equal("hmw.conf::alerts::hmwTime = 1.8\n", exported.ToString());
             Assert.Contains("SET UNKNOWN_KEY = 1", AlfHandler.MissingAlfLog);
+            var profile = new AlfHandler(alf.FileMap, new List<string> { "HMW_TIME = 2.0\r\n\r\nVOLUME = 4\r\n" });
+            Assert.Equal(4, profile.GetValue<int>("VOLUME"));
         }
     }
 }

@@ -42,6 +42,7 @@ namespace ClientApps.Tests
 
         [Theory]
         [InlineData("yaw 1.5 pitch -2.0 roll 0.5 \nyaw 9.0 pitch -9.0 roll 0 \n", true, "")]
+        [InlineData("yaw 1.5 pitch -2.0 roll 0.5\nyaw 9.0 pitch -9.0 roll 0\n", true, "")]
         [InlineData("yaw 1.5 pitch -2.0 roll 0.5 \nyaw 0.2 pitch -9.5 roll 0 \n", false, "GyroOutOfBoundaries")]
         public void GyroLinesWithinTheBound(string lines, bool valid, string codes)
         {
