@@ -387,7 +387,7 @@ namespace Apps.SharedStages.VehicleSelection
 
             //ALF (static file)
             MT_FfsIo ffs = MT_FfsIo.Instance;
-            AlfHandler alfHandler = new AlfHandler(_connectToSeeQ.FfsMap); //PL-13756
+            AlfHandler alfHandler = new AlfHandler(_connectToSeeQ.FfsMap);
             SetHardwareFields(alfHandler, _selectedProfile);
 
             if (hasAnalogSignal)
@@ -623,7 +623,7 @@ namespace Apps.SharedStages.VehicleSelection
         {
             bool hasCan2Signal = selectedProfile.Signals.Any(x => x.SelectedSource == SignalSource_e.Digital);
 
-            alfHandler.SetValue<bool> ("CAN2_enabled", false); //PL-15154
+            alfHandler.SetValue<bool> ("CAN2_enabled", false);
             alfHandler.SetValue<ulong>("CAN2_baudRate", (ulong)(selectedProfile.SelectedProfileInfo != null ? (int)selectedProfile.SelectedProfileInfo.canBaudrate.baudRate : 500)); //[kbit/s]
             alfHandler.SetValue<bool> ("CAN2_silent"  , true);
 
