@@ -1,5 +1,5 @@
 /*
- * Stand-in for TAPISim2.dll, the camera unit's native API that 021 TAPILAN_Wrapper P/Invokes
+ * Stand-in for TAPISim2.dll, the camera unit's native API that TAPILAN_Wrapper P/Invokes
  * (cdecl, ANSI strings, results are TAPI_result_e values). Built with gcc into a file named
  * TAPISim2.dll beside the assembly that loads it. It exports the 30 functions the wrapper declares.
  *

@@ -9,7 +9,7 @@ using Xunit;
 namespace ClientApps.Tests
 {
     /// <summary>
-    /// The rules of AlertConfigTool's (004) settings models, through the tool's own assembly. (The
+    /// The rules of AlertConfigTool's settings models, through the tool's own assembly. (The
     /// stage's load and burn cannot run under Mono: they set the cursor and show images through WPF.)
     /// </summary>
     public class AlertConfigTests
