@@ -178,8 +178,9 @@ public class AlfHandler
     }
 
     /// <summary>
-    /// An unmapped name is logged and ignored. Otherwise the value goes into a cached file, which
-    /// is created empty if the file was never read, without reading the unit.
+    /// An unmapped name is logged and ignored. Otherwise the value goes into a cached file; a file
+    /// never read is read from the unit first, so its other fields stay readable, and starts
+    /// empty when the unit cannot give it.
     /// </summary>
     public virtual void SetValue<T>(string alfName, T value)
     {
@@ -194,7 +195,8 @@ public class AlfHandler
 
         if (fullVirtualFile == null)
         {
-            fullVirtualFile = new VirtualFile(fileName);
+            if (MT_FfsIo.Instance.ReadVirtualFile(fileName, out fullVirtualFile) != TAPI_result_e.TAPI_OK)
+                fullVirtualFile = new VirtualFile(fileName);
             _fullVirtualFiles.Add(fullVirtualFile);
         }
 

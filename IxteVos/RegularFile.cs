@@ -25,8 +25,7 @@ namespace IxteVos
 
         public override string GetValue(string section, string field)
         {
-            // Reparsed on each call; a field that appears twice in one section makes the parse
-            // throw on the duplicate key.
+            // Reparsed on each call.
             List<SectionFields> list = GetContentAsList(_content, out char _sep);
             if (list.Any(x => x.Section == section) && list.Single(x => x.Section == section).Fields.ContainsKey(field))
                 return list.Single(x => x.Section == section).Fields[field];
@@ -87,8 +86,10 @@ namespace IxteVos
                         dict.Add(new SectionFields { Section = section});
                     GetKeyValue(l, out string _key, out string _value, out char _separator);
                     separator = _separator;
-                    dict.Single(x => x.Section == section).Fields.Add(_key
-                        , _value);
+                    // If a key is repeated in a section, the first value is kept, as VirtualFile does.
+                    if (!dict.Single(x => x.Section == section).Fields.ContainsKey(_key))
+                        dict.Single(x => x.Section == section).Fields.Add(_key
+                            , _value);
                 }
             }
             return dict;

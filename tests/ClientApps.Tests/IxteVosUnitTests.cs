@@ -110,7 +110,7 @@ namespace ClientApps.Tests
         public void VirtualAndRegularFilesAreReadFromTheUnit()
         {
             UnitFixture.Write("ffs/mnt/meio.cfg", "meio.cfg::camera::height = 1.5\nmeio.cfg::camera::id = 007\nmeio.cfg::camera::on = true\n");
-            UnitFixture.Write("ffs/etc/PCW.conf", "# thresholds\n[PCW]\nL1: 4\n");
+            UnitFixture.Write("ffs/etc/PCW.conf", "# thresholds\n[PCW]\nL1: 4\nL1: 5\n");
 
             Assert.Equal(TAPI_result_e.e_RESULT_OK, MT_FfsIo.Instance.ReadVirtualFile("meio.cfg", out VirtualFile meio));
             Assert.Equal(TAPI_result_e.e_RESULT_OK, MT_FfsIo.Instance.ReadRegularFile("etc/PCW.conf", out RegularFile pcw));
@@ -140,6 +140,8 @@ namespace ClientApps.Tests
             Assert.Contains("SET UNKNOWN_KEY = 1", AlfHandler.MissingAlfLog);
             var profile = new AlfHandler(alf.FileMap, new List<string> { "HMW_TIME = 2.0\r\n\r\nVOLUME = 4\r\n" });
             Assert.Equal(4, profile.GetValue<int>("VOLUME"));
+            var partial = new AlfHandler(alf.FileMap, new List<string> { "HMW_TIME = 2.0" });
+            Assert.Equal(3, partial.GetValue<int>("VOLUME"));
         }
     }
 }
