@@ -169,7 +169,8 @@ namespace TAPILAN
             // An optional local file replaces the default TAPI settings string
             if (System.IO.File.Exists("TapiConfig.txt"))
             {
-                _configurationString = System.IO.File.ReadAllText("TapiConfig.txt");
+                // Taken as it stands: its braces are escaped for the formatting in libConfig.
+                _configurationString = System.IO.File.ReadAllText("TapiConfig.txt").Replace("{", "{{").Replace("}", "}}");
             }
 
             TAPI_result_e status = libOpen();
@@ -940,6 +941,12 @@ namespace TAPILAN
 
             foreach (KeyValuePair<string, string> kvp in listFFS)
             {
+                // SetName and SetData fill buffers that must exist: the name's is zeroed past its
+                // text, and both are freed once the library has read them.
+                FFSfiles[i].name = (byte*)Marshal.AllocHGlobal(kvp.Key.Length + 1);
+                FFSfiles[i].name[kvp.Key.Length] = 0;
+                FFSfiles[i].data = (void*)Marshal.AllocHGlobal(kvp.Value.Length);
+                FFSfiles[i].size = (ulong)kvp.Value.Length;
                 FFSfiles[i].SetName(kvp.Key);
                 FFSfiles[i].SetData(kvp.Value);
                 i++;
@@ -948,12 +955,18 @@ namespace TAPILAN
             Structs.TAPI_ffs_t FFS = new Structs.TAPI_ffs_t();
             FFS.numFiles = (uint)listFFS.Count;
 
+            // The array stays pinned while the library reads it.
             fixed (Structs.TAPI_file_t* p = FFSfiles)
             {
                 FFS.files = p;
+                status = TAPI_WriteFFS(&FFS, progress);
             }
 
-            status = TAPI_WriteFFS(&FFS, progress);
+            foreach (Structs.TAPI_file_t file in FFSfiles)
+            {
+                Marshal.FreeHGlobal((IntPtr)file.name);
+                Marshal.FreeHGlobal((IntPtr)file.data);
+            }
 
             return status;
         }

@@ -315,6 +315,12 @@ int TAPI_RenameFile(const char *oldName, const char *newName, TAPI_progressEvent
 }
 
 int TAPI_ReadFFS(TAPI_dirData_t **ffs, TAPI_progressEvent_t progress) { *ffs = NULL; return 0; }
-int TAPI_WriteFFS(TAPI_dirData_t *ffs, TAPI_progressEvent_t progress) { return 0; }
+int TAPI_WriteFFS(TAPI_dirData_t *ffs, TAPI_progressEvent_t progress)
+{
+    UNIT();
+    for (unsigned i = 0; i < ffs->numFiles; i++)
+        if (save(at("ffs/", ffs->files[i].name), ffs->files[i].data, ffs->files[i].size)) return 30;
+    return 0;
+}
 int TAPI_OpenOnline(const char *settings, const char *commandLine, TAPI_frame_t **initialOutput, TAPI_frame_t *initialState, tapi_timeval *timeout) { *initialOutput = NULL; return 0; }
 int TAPI_LibTrace(void *trace) { return 0; }

@@ -68,6 +68,17 @@ namespace ClientApps.Tests
         }
 
         [Fact]
+        public void FileSystemIsUploadedFileByFile()
+        {
+            string read = null;
+
+            Assert.Equal(TAPI_result_e.e_RESULT_OK, _unit.UploadFFS(new Dictionary<string, string> { ["up/a.conf"] = "gain = 2\n", ["up/b.conf"] = "" }));
+            Assert.Equal(TAPI_result_e.e_RESULT_OK, _unit.ReadFile("up/a.conf", ref read));
+            Assert.Equal("gain = 2\n", read);
+            Assert.True(File.Exists(Path.Combine(UnitFixture.Folder, "ffs/up/b.conf")));
+        }
+
+        [Fact]
         public void FileIsRenamedThenRemoved()
         {
             string read = null;
