@@ -447,14 +447,19 @@ namespace Peripherals.Stages.ViewModels
                         lst.Remove(infoCfg);
                     }
                     // _inProcess marks the attach call as running, so OnLeave waits for it to
-                    // finish before it detaches.
+                    // finish before it detaches; it is cleared even when the call throws.
                     _inProcess = true;
-                    if (IsMasterUnit)
-                        res = _mtSeeQAttach.AttachToVideoAndLogs(VideoModel.GetImage, GetDataCallback, lst, CommunicationError);
-                    else
-                        res = _mtSeeQAttach.AttachToVideo(VideoModel.GetImage, CommunicationError);
-
-                    _inProcess = false;
+                    try
+                    {
+                        if (IsMasterUnit)
+                            res = _mtSeeQAttach.AttachToVideoAndLogs(VideoModel.GetImage, GetDataCallback, lst, CommunicationError);
+                        else
+                            res = _mtSeeQAttach.AttachToVideo(VideoModel.GetImage, CommunicationError);
+                    }
+                    finally
+                    {
+                        _inProcess = false;
+                    }
 
 
                     if (res != TAPI_result_e.tr_ok)
