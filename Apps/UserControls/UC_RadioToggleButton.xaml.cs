@@ -242,10 +242,13 @@ namespace Apps.UserControls
                     toggleButton.Background = UnselectedColorBackground;
                     toggleButton.Opacity = .3;
                     // A disabled button can still be toggled, but without the handler the click
-                    // does not select it.
+                    // does not select it; a disabled option does not stay selected.
                     toggleButton.Checked -= OptionButtonChecked;
+                    toggleButton.IsChecked = false;
                 }
             }
+            if (!EnabledOptionsList.Contains(_selectedOption))
+                _selectedOption = null;
 
             // When exactly one option is left enabled, it is selected automatically.
             if (_optionList.Where(x => x.Value).ToList().Count == 1)
@@ -326,8 +329,11 @@ namespace Apps.UserControls
                     toggleButton.Background = UnselectedColorBackground;
                     toggleButton.Opacity = .3;
                     toggleButton.Checked -= OptionButtonChecked;
+                    toggleButton.IsChecked = false;
                 }
             }
+            if (_selectedOption == Option)
+                _selectedOption = null;
             if (_optionList.Where(x => x.Value).ToList().Count == 1)
                 SelectOption(_optionList.Where(x => x.Value).FirstOrDefault().Key);
 
